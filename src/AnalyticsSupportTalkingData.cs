@@ -85,9 +85,9 @@ public class AnalyticsSupportTalkingData : AnalyticsSupport
 	{
 		if ( !Application.isEditor ) {
 			NewEvent ("promo:" + promo.id + ":" + promo.currency, promo.amount);
-			// Every promo is logged as an event, but only a positive REAL_MONEY promo also counts
+			// Every promo is logged as an event, but only a positive coin promo also counts
 			// as a currency reward.
-			if ( promo.amount > 0 && promo.currency == ECurrencyType.REAL_MONEY ) {
+			if ( promo.amount > 0 && promo.currency == CreditsType.Coins ) {
 				TDGAVirtualCurrency.OnReward(promo.amount, "promo:" + promo.id);
 			}
 		}

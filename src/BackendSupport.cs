@@ -19,7 +19,7 @@ public enum AuthenticationStatus
 	Registered,
 }
 
-public delegate void RegistrationEvent( bool succeeded );
+public delegate void RegistrationEvent( string error );
 public delegate void LeaderBoardEvent(string id, float val);
 public delegate void BoardLoadedEvent(List<HighScore> highScore);
 

@@ -133,6 +133,6 @@ public class BackendSupportNone : BackendSupport
 		}
 	}
 	public virtual AuthenticationStatus authenticationStatus {
-		get { return _isLoaded ? AuthenticationStatus.Anonymous : AuthenticationStatus.None; }
+		get { return _isLoaded ? AuthenticationStatus.Anonymous : AuthenticationStatus.NotAuthenticated; }
 	}
 }

@@ -61,7 +61,7 @@ public class DataReader
 
 	public void Close() {}
 
-	public int GetInt(DataKey key, int defval) 
+	public int GetInt(DataKey key, int defval = 0) 
 	{
 		if (NextKeyIs(key)) {
 			try {

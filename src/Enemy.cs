@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 public enum EnemyState { Inactive, Dead, Stunned, Paused, Move, Waiting, Braking, Jump, Shoot, Reload };
-public enum AvoidMethod { None, Brake, Jump, TurnLeft, TurnRight, NextWp};
 public class Enemy : PooledObject {
     private static float g_lootChance = 100;
     public string _animIdle = "Character_IdleStand";

@@ -15,29 +15,21 @@ using System.Collections.Generic;
 using GameSparks.Api.Requests;
 
 
-public enum ScoreType { DISTANCE, COINS, KILL, JUMPSOAK, FIGHTSOAK, COMBO, COMBOFINISH, ACHIEVEMENT, UBERSCORE, AIRSPLASH, CARSURFDIST, WATER, BOSSCROWN, BOSSDEFEATED };
-public enum DeathMethod { COLLIDED, SEPPUKU, FINISHED };
-public enum AchievementType { NONE, BRONZE_BOSS, SILVER_BOSS, GOLD_BOSS, CROWN };
-public delegate void AchievementDetectedEvent(AchievementType achievement, string bossId, float value );
-public delegate void AchievementRewardedEvent(Achievement achievement );
+public enum ScoreType { Distance, Pickup, Soaked, DoubleSoaked, JumpSoak, AirSplash, Knockout, Streak, CarSurf };
+public enum DeathMethod { NotDead, WaterJet, BalloonBomb, JumpWithBalloon, Knockout, JumpShot = JumpWithBalloon };
 public delegate void ScoreEvent( ScoreType scoreType, float scoreModifier, Vector3 pt );
 public delegate void EnemyDiedEvent(Enemy enemy, DeathMethod deathMethod);
 public delegate void StartEvent(StartMode startMode, Vector3 startPt);
 public delegate bool ProgressEventDelegate( LoadState state, float progress );
-public delegate void CreditEvent(int credits);
 public delegate void WaterRefillEvent(int water);
 public delegate void HealthEvent(int health);
-public delegate void BalloonEvent(int balloons);
 public delegate void KeyEvent(int keys);
 public delegate void ModifierActivatedEvent(ModifierDef mod);
 public delegate void KitActivatedEvent(KitDef kit);
 public delegate void DroneRequest(KitDef drone);
-public delegate void BossModeEvent(Enemy boss);
 public delegate void CutSceneEvent(TimeLootDef tld, PrizeDef prize, int coins, int keys );
 public delegate void OnIAPResult(string error, IAPDef purchase);
 public delegate void CrownPickedEvent(int crownIndex);
-public delegate void BossHighScoreEvent(BossDef def, int score);
-public delegate void BossCrownsCollectedEvent(BossDef bossdef, BossData bossdata, Purchasable reward);
 
 /// <summary>
 /// Just a game scene controller that initializes the play scene and handles global events
@@ -373,7 +365,7 @@ public class Game : MonoBehaviour, ISerializationCallbackReceiver {
 
         MaybeShowAd( AdZone.Intro, delegate( bool success ) {
             float freq = serverCheckFrequency;
-            if ( inst.platform.backend.authenticationStatus == AuthenticationStatus.NotLoggedIn ) {
+            if ( inst.platform.backend.authenticationStatus == AuthenticationStatus.NotAuthenticated ) {
                 freq = 15;
             }
 
@@ -1083,7 +1075,7 @@ public class Game : MonoBehaviour, ISerializationCallbackReceiver {
     }
 
     public void RefreshLeaderBoards() {
-        if ( inst.platform.backend.authenticationStatus == AuthenticationStatus.NotLoggedIn ) {
+        if ( inst.platform.backend.authenticationStatus == AuthenticationStatus.NotAuthenticated ) {
             return;
         }
 

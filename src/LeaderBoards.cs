@@ -100,7 +100,7 @@ public class LeaderBoards : MonoBehaviour
 			try
 			{
 
-				if (Game.inst.platform.backend.authenticationStatus != AuthenticatationStatus.NotAuthenticated)
+				if (Game.inst.platform.backend.authenticationStatus != AuthenticationStatus.NotAuthenticated)
 				{
 					int st = 0;
 

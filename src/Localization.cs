@@ -11,7 +11,7 @@ public class Localization {
 	
 	private static Dictionary<string, string> _localizedText = new Dictionary<string, string>();
 	
-	public static void SetLanguage(string language) {
+	public static void SetLanguage(string language = null) {
 		
 		if (language==null) {
 			switch (Application.systemLanguage) {

@@ -1,4 +1,6 @@
 using GameSparks.Core;
+using GameSparks.Api.Requests;
+using GameSparks.Api.Responses;
 namespace GameSparks.Api.Responses{
 	public class AroundMeLeaderboardResponse_ScoreByCountry : AroundMeLeaderboardResponse
 	{

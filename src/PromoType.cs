@@ -1,0 +1,4 @@
+/*
+ * Kinds of promotion that reward credits.
+ */
+public enum PromoType { Ad, V4VC, Like, Share, Invite, Rate }

@@ -1,0 +1,6 @@
+/*
+ * Marks a SpawnSet field for its inspector drawer.
+ */
+[System.Serializable]
+public class SpawnSetAttribute : UnityEngine.PropertyAttribute {
+}

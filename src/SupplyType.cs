@@ -1,0 +1,4 @@
+/*
+ * What a supply drone delivers.
+ */
+public enum SupplyType { Balloons }

@@ -1,0 +1,4 @@
+/*
+ * The build target reported to the backend after login.
+ */
+public enum TargetCustomer { SelriNex_Web }

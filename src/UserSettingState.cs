@@ -1,0 +1,4 @@
+/*
+ * State of a user setting toggle.
+ */
+public enum UserSettingState { Off, On }

@@ -1,0 +1,4 @@
+/*
+ * A callback with no arguments.
+ */
+public delegate void VoidEvent();
