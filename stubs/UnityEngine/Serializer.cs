@@ -37,7 +37,7 @@ namespace UnityEngine {
 				return list;
 			}
 			if (IsData(t)) {
-				if (v == null) v = Activator.CreateInstance(t, true);
+				if (v == null) v = New(t);
 				Members(v, depth, callback);
 			}
 			return v;
@@ -62,7 +62,7 @@ namespace UnityEngine {
 				return list;
 			}
 			if (!IsData(t)) return v;
-			object r = Activator.CreateInstance(t, true);
+			object r = New(t);
 			foreach (FieldInfo f in Fields(t)) f.SetValue(r, Copy(f.GetValue(v), map, depth + 1));
 			return r;
 		}
@@ -96,7 +96,13 @@ namespace UnityEngine {
 		// A [Serializable] class of the game's (not .NET's), which Unity stores by value.
 		static bool IsData(Type t) {
 			return t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t)
-				&& !typeof(Object).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System") && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+				&& !typeof(Object).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System");
+		}
+
+		// A new instance by its parameterless constructor; a class without one is made uninitialized, as Unity does.
+		static object New(Type t) {
+			if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) return Activator.CreateInstance(t, true);
+			return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 		}
 	}
 }

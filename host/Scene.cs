@@ -1,0 +1,176 @@
+/*
+ * Does the scene's part: builds the objects the game's scene would hold, with only what the code
+ * dereferences. Missing art is a blank placeholder named after the field it fills. Used by the host
+ * and by the tests.
+ */
+using System;
+using System.Reflection;
+using UnityEngine;
+
+public static class Scene {
+
+	public static Game Build() {
+		Camera cam = new GameObject("Main Camera").AddComponent<Camera>();
+		cam.tag = "MainCamera";
+
+		GameObject gameObj = new GameObject("Game");
+		gameObj.SetActive(false);
+		Game game = gameObj.AddComponent<Game>();
+		game._music = gameObj.AddComponent<AudioSource>();
+		game._jingles = gameObj.AddComponent<AudioSource>();
+		game.leaderBoards = gameObj.AddComponent<LeaderBoards>();
+		for (int i = 0; i < (int)AchievementType.COUNT; i++) {
+			game.leaderBoards._achievementSetup[i] = new AchievementDef();
+		}
+		game._defaultAddOn = gameObj.AddComponent<AddOnContent>();
+		BuildContent(game._defaultAddOn);
+
+		GameObject runner = new GameObject("Runner");
+		GameObject playerObj = new GameObject("Player");
+		playerObj.transform.parent = runner.transform;
+		playerObj.SetActive(false);
+		playerObj.AddComponent<Rigidbody>();
+		playerObj.AddComponent<DragRecognizer>();
+		playerObj.AddComponent<FingerDownDetector>();
+		PlayerBody player = playerObj.AddComponent<PlayerBody>();
+		PlayerController controller = playerObj.AddComponent<PlayerController>();
+		controller._player = player;
+		game.player = player;
+		BuildPlayer(player);
+		player._characterRoot = new GameObject("CharacterRoot").transform;
+		player._characterRoot.parent = playerObj.transform;
+
+		GameObject road = new GameObject("Road");
+		road.transform.parent = runner.transform;
+		road.SetActive(false);
+		SpawnBlock spawner = road.AddComponent<SpawnBlock>();
+		// A blank placeholder block: a length and no contents.
+		GameObject block = GameObject.CreatePrefab("Block");
+		block.AddComponent<Block>();
+		spawner._tutorialBlock = new SpawnChance();
+		spawner._tutorialBlock.prefab = block;
+		spawner._tutorialBlock.chance = 100;
+		spawner._blockSequence.spawns = new SpawnChance[] { spawner._tutorialBlock };
+
+		gameObj.SetActive(true);
+		playerObj.SetActive(true);
+		road.SetActive(true);
+		return game;
+	}
+
+	// Two bosses (beating one unlocks the next), one character, the kits a first run stocks and one
+	// time-loot def; isInPreview set, because the desktop registers only those.
+	static void BuildContent(AddOnContent content) {
+		content.bosses = new BossDef[] { Boss("boss1", 0), Boss("boss2", 1) };
+		CharacterDef runner = new CharacterDef();
+		runner.id = "char1";
+		runner.name = "char1";
+		runner.isInPreview = true;
+		// The character's body: a blank placeholder mesh that is its own root bone.
+		GameObject body = GameObject.CreatePrefab("char1");
+		body.AddComponent<SkinnedMeshRenderer>().rootBone = body.transform;
+		runner.prefab = body.transform;
+		content.characters = new CharacterDef[] { runner };
+		content.kits = new KitDef[] {
+			Kit("kit_gun1", KitType.WaterCannon, KitCat.OFFENCE),
+			Kit("kit_heal1", KitType.HealthBoost, KitCat.DEFENCE),
+			Kit("kit_bloon1", KitType.Drone, KitCat.DRONE),
+		};
+		TimeLootDef loot = new TimeLootDef();
+		loot.id = "loot1";
+		content.timeLoot = new TimeLootDef[] { loot };
+	}
+
+	static BossDef Boss(string id, int sortKey) {
+		BossDef boss = new BossDef();
+		boss.id = id;
+		boss.name = id;
+		boss.sortKey = sortKey;
+		boss.isInPreview = true;
+		return boss;
+	}
+
+	static KitDef Kit(string id, KitType type, KitCat category) {
+		KitDef kit = new KitDef();
+		kit.id = id;
+		kit.name = id;
+		kit.typeOfKit = type;
+		kit.category = category;
+		kit.isInPreview = true;
+		return kit;
+	}
+
+	static void BuildPlayer(PlayerBody player) {
+		Size(player, "_bossListItemProto", 13);
+		Size(player, "_bossScoreItemProto", 3);
+		Size(player, "_shopListItemProto", 7);
+		Size(player, "_highscoreProto", 3);
+		Size(player, "_taskButtonProtos", 5);
+		Size(player, "_promoButtonProtos", 2);
+		Size(player, "_prizeDeco", 3);
+		Size(player, "_bossScoreDeco", 5);
+		Size(player, "_bossDefeatedDeco", 6);
+		Size(player, "_bossCrownsDeco", 4);
+		Size(player, "_hudControlHints", 16);
+		Size(player, "_hudKits", 3);
+		Size(player, "_textureNoKit", 3);
+		Size(player, "_textureRank", 3);
+		Size(player, "_texSocial", Enum.GetValues(typeof(SocialConnectType)).Length);
+		Size(player, "_textureSettings", 2);
+		Size(player, "_bossUberScoreBack", 2);
+		Size(player, "_profileAchievementProto", 5);
+		Size(player, "_shopMods", 3);
+		Size(player, "_shopModNews", 3);
+		Size(player, "_textureNoMod", 3);
+		Size(player, "_shopKits", 3);
+		Size(player, "_shopKitNews", 3);
+		Size(player, "_comic", 1);
+		Font font = new Font();
+		font.name = "placeholder";
+		foreach (FieldInfo f in typeof(PlayerBody).GetFields()) {
+			if (f.FieldType == typeof(GUIElement)) {
+				f.SetValue(player, Element((GUIElement)f.GetValue(player), f.Name, font));
+			} else if (f.FieldType == typeof(GUIElement[])) {
+				GUIElement[] elements = (GUIElement[])f.GetValue(player);
+				for (int i = 0; i < elements.Length; i++) {
+					elements[i] = Element(elements[i], f.Name + "[" + i + "]", font);
+				}
+			} else if (f.FieldType == typeof(Texture) || f.FieldType == typeof(Texture2D)) {
+				f.SetValue(player, Blank(f.Name));
+			} else if (f.FieldType == typeof(Texture[])) {
+				Texture[] textures = (Texture[])f.GetValue(player);
+				for (int i = 0; i < textures.Length; i++) {
+					textures[i] = Blank(f.Name + "[" + i + "]");
+				}
+			}
+		}
+		player._digitPrefabs = new ScoreDigit[10];
+		for (int i = 0; i < 10; i++) {
+			player._digitPrefabs[i] = GameObject.CreatePrefab("digit" + i).AddComponent<ScoreDigit>();
+		}
+		player._audioSourceCoins = player.gameObject.AddComponent<AudioSource>();
+		player._audioSourceOther = player.gameObject.AddComponent<AudioSource>();
+	}
+
+	static void Size(PlayerBody player, string field, int length) {
+		FieldInfo f = typeof(PlayerBody).GetField(field);
+		f.SetValue(player, Array.CreateInstance(f.FieldType.GetElementType(), length));
+	}
+
+	static GUIElement Element(GUIElement element, string name, Font font) {
+		if (element == null) {
+			element = new GUIElement();
+		}
+		if (element.texture == null) {
+			element.texture = Blank(name);
+		}
+		element.font = font;
+		return element;
+	}
+
+	static Texture2D Blank(string name) {
+		Texture2D texture = new Texture2D(1, 1);
+		texture.name = name;
+		return texture;
+	}
+}
