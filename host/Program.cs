@@ -42,7 +42,7 @@ public static class Program {
 				Console.WriteLine("unknown command");
 				continue;
 			}
-			Run(1f);
+			Run(2f);
 			PrintScreen();
 		}
 		PlayerLoop.Quit();

@@ -39,6 +39,8 @@ public static class Scene {
 		BuildPlayer(player);
 		player._characterRoot = new GameObject("CharacterRoot").transform;
 		player._characterRoot.parent = playerObj.transform;
+		// The shop's character camera.
+		player._texCam = new GameObject("TextureCam").AddComponent<TextureCam>();
 
 		GameObject road = new GameObject("Road");
 		road.transform.parent = runner.transform;

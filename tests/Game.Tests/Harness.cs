@@ -35,6 +35,6 @@ public static class Harness {
 		int n = GUIRecorder.FindButton(name);
 		Assert.True(n >= 0, "no button " + name + " on the screen");
 		GUIRecorder.Press(n);
-		Run(1f);
+		Run(2f);
 	}
 }
