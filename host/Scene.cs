@@ -18,6 +18,8 @@ public static class Scene {
 		Game game = gameObj.AddComponent<Game>();
 		game._music = gameObj.AddComponent<AudioSource>();
 		game._jingles = gameObj.AddComponent<AudioSource>();
+		// The intro's music, a blank placeholder clip: the music setting plays or pauses it.
+		game._introMusic = new AudioClip();
 		game.leaderBoards = gameObj.AddComponent<LeaderBoards>();
 		for (int i = 0; i < (int)AchievementType.COUNT; i++) {
 			game.leaderBoards._achievementSetup[i] = new AchievementDef();
@@ -35,6 +37,14 @@ public static class Scene {
 		PlayerBody player = playerObj.AddComponent<PlayerBody>();
 		PlayerController controller = playerObj.AddComponent<PlayerController>();
 		controller._player = player;
+		// The point the player's kits attach to.
+		controller._playerKitAttach = new GameObject("KitAttach").transform;
+		controller._playerKitAttach.parent = playerObj.transform;
+		// The balloon the player throws.
+		controller._waterBalloon = GameObject.CreatePrefab("WaterBalloon").AddComponent<WaterBalloon>();
+		controller._waterBalloon.gameObject.AddComponent<Rigidbody>();
+		// The effect a kit's activation plays.
+		controller._activationFx = new GameObject("ActivationFx").AddComponent<ParticleSystem>();
 		game.player = player;
 		BuildPlayer(player);
 		player._characterRoot = new GameObject("CharacterRoot").transform;
@@ -46,13 +56,23 @@ public static class Scene {
 		road.transform.parent = runner.transform;
 		road.SetActive(false);
 		SpawnBlock spawner = road.AddComponent<SpawnBlock>();
-		// A blank placeholder block: a length and no contents.
+		// A blank placeholder block: a length and no contents but the ground the player steps on
+		// (on the Default layer, the one the controller's _collisionLayers holds).
 		GameObject block = GameObject.CreatePrefab("Block");
 		block.AddComponent<Block>();
+		BoxCollider ground = GameObject.CreatePrefab("Ground").AddComponent<BoxCollider>();
+		ground.transform.parent = block.transform;
+		ground.center = new Vector3(7.5f, -0.5f, 0f);
+		ground.size = new Vector3(15f, 1f, 10f);
+		controller._collisionLayers = 1;
 		spawner._tutorialBlock = new SpawnChance();
 		spawner._tutorialBlock.prefab = block;
 		spawner._tutorialBlock.chance = 100;
 		spawner._blockSequence.spawns = new SpawnChance[] { spawner._tutorialBlock };
+		// Each boss's road: the same block.
+		foreach (BossDef boss in game._defaultAddOn.bosses) {
+			boss.blockSequence = spawner._blockSequence;
+		}
 
 		gameObj.SetActive(true);
 		playerObj.SetActive(true);
@@ -68,6 +88,11 @@ public static class Scene {
 		runner.id = "char1";
 		runner.name = "char1";
 		runner.isInPreview = true;
+		// The balloons it carries.
+		runner.baseBalloonCap = 5;
+		// Its health and water tank.
+		runner.baseHealth = 100;
+		runner.baseWaterCap = 100;
 		// The character's body: a blank placeholder mesh that is its own root bone.
 		GameObject body = GameObject.CreatePrefab("char1");
 		body.AddComponent<SkinnedMeshRenderer>().rootBone = body.transform;
@@ -89,6 +114,8 @@ public static class Scene {
 		boss.name = id;
 		boss.sortKey = sortKey;
 		boss.isInPreview = true;
+		// Its enemies' hit points, damage and score in each GameMode, as they are.
+		boss.enemyHpModifiers = boss.enemyDamageModifiers = boss.enemyScoreModifiers = new float[] { 1, 1, 1 };
 		return boss;
 	}
 
@@ -144,6 +171,11 @@ public static class Scene {
 				for (int i = 0; i < textures.Length; i++) {
 					textures[i] = Blank(f.Name + "[" + i + "]");
 				}
+			} else if (f.FieldType == typeof(AudioClip)) {
+				// Its sounds (Game.DuckAndPlay reads the game over, high score and boss defeated jingles' length).
+				AudioClip clip = new AudioClip();
+				clip.name = f.Name;
+				f.SetValue(player, clip);
 			}
 		}
 		player._digitPrefabs = new ScoreDigit[10];

@@ -355,6 +355,10 @@ public class BossData
 						return def.prizes[itemno-1];
 					}
 				}
+				if (pd != null) {
+					pd.count += 1;
+					return def.prizes[def.prizes.Length-1];
+				}
 			}
 		}
 		return null;

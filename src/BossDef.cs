@@ -74,7 +74,7 @@ public class BossDef : ISerializationCallbackReceiver
 
 	private float[] InitModifiers(float[] mods)
 	{
-		if (mods == null) {
+		if (mods == null || mods.Length == 0) {
 			mods = new float[Enum.GetValues(typeof(GameMode)).Length];
 			for (int i=0; i < mods.Length; i++) {
 				mods[i] = 1;

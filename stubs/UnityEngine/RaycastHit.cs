@@ -1,4 +1,4 @@
-// Stand-in for Unity's RaycastHit (Unity is not here): what a ray hit. Physics here hits nothing, so it stays empty.
+// Stand-in for Unity's RaycastHit (Unity is not here): what a ray hit (Physics.Raycast fills it).
 namespace UnityEngine {
 	public struct RaycastHit {
 		public Vector3 point, normal;

@@ -9,6 +9,7 @@ public static class Harness {
 
 	// A first start on a new machine: empty save folder, empty server.
 	public static Game Start() {
+		PlayerLoop.Reset();
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "soak-tests-" + Guid.NewGuid().ToString("N"));
 		GSServer.Reset();
 		PaymentSupportStore.paid = false;
