@@ -103,6 +103,10 @@ public static class Scene {
 			Kit("kit_heal1", KitType.HealthBoost, KitCat.DEFENCE),
 			Kit("kit_bloon1", KitType.Drone, KitCat.DRONE),
 		};
+		// The water gun that activating kit_gun1 attaches to the player (the shop's kit list reads its
+		// cannon too) and the water it brings.
+		content.kits[0].prefab = WaterGun();
+		content.kits[0].initValue = 20;
 		TimeLootDef loot = new TimeLootDef();
 		loot.id = "loot1";
 		content.timeLoot = new TimeLootDef[] { loot };
@@ -114,9 +118,23 @@ public static class Scene {
 		boss.name = id;
 		boss.sortKey = sortKey;
 		boss.isInPreview = true;
-		// Its enemies' hit points, damage and score in each GameMode, as they are.
-		boss.enemyHpModifiers = boss.enemyDamageModifiers = boss.enemyScoreModifiers = new float[] { 1, 1, 1 };
+		// The celebration its high score and crowns screens spawn: a blank placeholder.
+		boss.celebrationPrefab = GameObject.CreatePrefab(id + "Celebration").transform;
 		return boss;
+	}
+
+	// A cannon on a child, spraying drops (a blank placeholder mesh) that soak.
+	static GameObject WaterGun() {
+		GameObject drop = GameObject.CreatePrefab("Drop");
+		drop.AddComponent<Rigidbody>();
+		drop.AddComponent<SphereCollider>().isTrigger = true;
+		drop.AddComponent<MeshRenderer>();
+		GameObject gun = GameObject.CreatePrefab("WaterGun");
+		WaterCannon cannon = GameObject.CreatePrefab("Cannon").AddComponent<WaterCannon>();
+		cannon.transform.parent = gun.transform;
+		cannon._drop = drop.AddComponent<Drop>();
+		cannon._dropDamage = 1;
+		return gun;
 	}
 
 	static KitDef Kit(string id, KitType type, KitCat category) {

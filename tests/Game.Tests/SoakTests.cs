@@ -1,0 +1,211 @@
+// A run's jobs: soaking enemies, picking up loot, the kits and the supply drone. A run starts from the
+// shop's Play; where a job begins with a collision or trigger, the test calls that message on the
+// real components, as Unity would, and the game's own code does the rest.
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class SoakTests {
+
+	[Fact]
+	public void DropsAndExplosionsSoakEnemiesDoubleSoakJumpSoakKnockOutAndAStreakScores() {
+		Game game = StartRun();
+		List<ScoreType> scores = new List<ScoreType>();
+		float streak = 0;
+		game.onScore += delegate(ScoreType type, float modifier, Vector3 pt) {
+			if (type != ScoreType.Distance && type != ScoreType.Pickup) {
+				scores.Add(type);
+			}
+			if (type == ScoreType.Streak) {
+				streak = modifier;
+			}
+		};
+		Vector3 ahead = game.player.transform.position + new Vector3(5, 0, 0);
+
+		// The player's water gun: its drop hits two enemies in one frame, a soak, then a double soak.
+		PressKit(KitCat.OFFENCE);
+		Drop drop = Object.FindObjectOfType<Drop>();
+		NewEnemy(ahead).SendMessage("OnTriggerEnter", drop.collider);
+		NewEnemy(ahead).SendMessage("OnTriggerEnter", drop.collider);
+		Harness.Run(0.5f);
+
+		// The player's balloon, thrown in a jump, bursts on an enemy: a jump soak.
+		Enemy enemy = NewEnemy(ahead);
+		WaterBalloon thrown = game.player.GetComponent<PlayerController>()._waterBalloon;
+		GameObject burst = GameObject.CreatePrefab("Explosion");
+		burst.AddComponent<SphereCollider>().isTrigger = true;
+		thrown._explosion = burst.AddComponent<Explosion>();
+		WaterBalloon balloon = WaterBalloon.cache.Instantiate(thrown);
+		balloon.owner = game.player.gameObject;
+		balloon.jumpShot = true;
+		balloon.transform.position = ahead;
+		Collision hit = new Collision();
+		hit.collider = enemy.collider;
+		balloon.SendMessage("OnCollisionEnter", hit);
+		Harness.Run(0.1f);
+		enemy.SendMessage("OnTriggerEnter", Object.FindObjectOfType<Explosion>().collider);
+		Harness.Run(0.5f);
+
+		// The runner lands on an enemy: a knockout.
+		game.player.SendMessage("OnTriggerEnter", NewEnemy(game.player.transform.position + new Vector3(0, -0.6f, 0)).collider);
+		Harness.Run(3.5f);
+
+		Assert.Equal(new ScoreType[] { ScoreType.Soaked, ScoreType.DoubleSoaked, ScoreType.JumpSoak, ScoreType.Knockout, ScoreType.Streak }, scores);
+		Assert.Equal(4, streak);
+	}
+
+	[Fact]
+	public void LootAddsCoinsTimesTheMultiplierBankedOnRelaunchBalloonsWaterHealthAndKeys() {
+		Game game = StartRun();
+		GameSession session = Session(game);
+		game.playerData.coinMultiplier = 2;
+		int credits = game.playerData.credits, keys = game.playerData.keys;
+		Input.Press(KeyCode.Space);
+		Harness.Run(0.5f);
+		HurtPlayer hurt = new GameObject("Hurt").AddComponent<HurtPlayer>();
+		hurt.gameObject.AddComponent<BoxCollider>();
+		hurt._damage = 30;
+		game.player.SendMessage("OnTriggerEnter", hurt.collider);
+		Assert.Equal(4, game.player.balloons);
+		Assert.Equal(70, session.hp);
+
+		Loot loot = NewLoot(new GameObject("Loot"));
+		loot._credits = 2;
+		loot._balloons = 3;
+		loot._waterRefill = 20;
+		loot._health = 10;
+		loot._keys = 2;
+		Pick(game, loot);
+		Assert.Equal(4, game.player.credits);
+		Assert.Equal(5, game.player.balloons);
+		Assert.Equal(20, session.water);
+		Assert.Equal(80, session.hp);
+		Assert.Equal(keys + 2, game.playerData.keys);
+
+		Harness.Press("_hudPauseButton");
+		Harness.Press("_pauseExit");
+		Assert.Equal(credits + 4, game.playerData.credits);
+	}
+
+	[Fact]
+	public void OnceTheBossesCoinsForTheDayArePickedNoCoinComesTillTheNextDay() {
+		Game game = StartRun();
+		game.currentBoss.coinsAvailable = 3;
+		Loot coin = NewLoot(new GameObject("Coin"));
+		coin._credits = 3;
+		Pick(game, coin);
+		Assert.Equal(0, game.currentBoss.coinsAvailable);
+
+		// A coin an enemy drops now is not spawned.
+		SpawnSet drops = new SpawnSet();
+		drops.spawns = new SpawnChance[] { new SpawnChance() };
+		drops.spawns[0].prefab = NewLoot(GameObject.CreatePrefab("Coin")).gameObject;
+		drops.spawns[0].prefab.GetComponent<Loot>()._credits = 1;
+		Transform dropped = drops.spawn(game.player.transform, null, 3, 10, drops.spawns[0]);
+		Harness.Run(0.1f);
+		Assert.False(dropped.gameObject.activeSelf);
+
+		game.today = game.today.AddDays(1);
+		Assert.Equal(game.GetBossDef(game.currentBoss.id).maxCoins, game.currentBoss.coinsAvailable);
+	}
+
+	[Fact]
+	public void AKitTakesStockRefusesASecondOfItsKindReloadsAndFreesItsSlotWhenItRunsOut() {
+		Game game = StartRun();
+		GameSession session = Session(game);
+		KitDef gun = game.GetKit("kit_gun1");
+		PressKit(KitCat.OFFENCE);
+		KitDeactivator active = game.offenceKitDeactivator;
+		Assert.Equal(4, game.playerData.GetGearStock("kit_gun1"));
+		Assert.Same(gun, game.activatedOffenceKit);
+		Assert.True(active.GetComponentInChildren<WaterCannon>().isSpraying);
+
+		PressKit(KitCat.OFFENCE);
+		Assert.Equal(4, game.playerData.GetGearStock("kit_gun1"));
+		Assert.Same(active, game.offenceKitDeactivator);
+
+		Loot reload = NewLoot(new GameObject("Reload"));
+		reload._kitId = "kit_gun1";
+		Harness.Run(0.1f);
+		int water = session.water;
+		game.player.SendMessage("OnTriggerEnter", reload.collider);
+		Assert.Equal(water + (int)gun.initValue, session.water);
+
+		Harness.Run(12f);
+		Assert.Equal(0, session.water);
+		Assert.Null(game.activatedOffenceKit);
+		PressKit(KitCat.OFFENCE);
+		Assert.Equal(3, game.playerData.GetGearStock("kit_gun1"));
+		Assert.Same(gun, game.activatedOffenceKit);
+	}
+
+	[Fact]
+	public void TheSupplyDroneBringsBalloonsWhenTheyRunOut() {
+		Game game = StartRun();
+		SupplyDroneLauncher launcher = new GameObject("DroneLauncher").AddComponent<SupplyDroneLauncher>();
+		launcher.transform.parent = game.player.transform.parent;
+		GameObject drone = GameObject.CreatePrefab("Drone");
+		drone.AddComponent<Animation>();
+		launcher._defaultDrone = drone.AddComponent<SupplyDrone>();
+		launcher._defaultDrone._suppliesAttachmentPt = GameObject.CreatePrefab("Hook").transform;
+		launcher._defaultDrone._suppliesAttachmentPt.parent = drone.transform;
+		launcher._defaultDrone._lootPrefab = NewLoot(GameObject.CreatePrefab("Supplies"));
+		for (int i = game.player.balloons; i > 0; i--) {
+			Input.Press(KeyCode.Space);
+			Harness.Run(0.4f);
+		}
+		Assert.Equal(0, game.player.balloons);
+		Assert.Null(Object.FindObjectOfType<SupplyDrone>());
+
+		Harness.Run(game.droneDelayBase);
+		SupplyDrone sent = Object.FindObjectOfType<SupplyDrone>();
+		Loot supplies = sent._suppliesAttachmentPt.GetComponentInChildren<Loot>();
+		Assert.Equal(game.droneDefaultAmount, supplies._balloons);
+		sent.SendMessage("OnDrop");
+		game.player.SendMessage("OnTriggerEnter", supplies.collider);
+		Assert.Equal(game.droneDefaultAmount, game.player.balloons);
+	}
+
+	// From a fresh start: the comic, the first boss's Play, the shop's Play.
+	static Game StartRun() {
+		Game game = Harness.Start();
+		Harness.Press("_comic[0]");
+		Harness.Press("_texturePlay");
+		Harness.Press("_shopPlay");
+		Assert.Equal(GameState.RUNNING, game.state);
+		return game;
+	}
+
+	// The player's health, water and balloons in this life.
+	static GameSession Session(Game game) {
+		return (GameSession)typeof(PlayerBody).GetField("_session", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.player);
+	}
+
+	// The HUD draws a button for each kit slot, in KitCat order after the pause button, named by its stock.
+	static void PressKit(KitCat category) {
+		GUIRecorder.Press(GUIRecorder.FindButton("_hudPauseButton") + 1 + (int)category);
+		Harness.Run(0.1f);
+	}
+
+	static void Pick(Game game, Loot loot) {
+		Harness.Run(0.1f);
+		game.player.SendMessage("OnTriggerEnter", loot.collider);
+	}
+
+	static Enemy NewEnemy(Vector3 at) {
+		GameObject go = new GameObject("Enemy");
+		go.transform.position = at;
+		go.AddComponent<BoxCollider>();
+		go.AddComponent<Rigidbody>();
+		Enemy enemy = go.AddComponent<Enemy>();
+		enemy._hp = 0.5f;
+		return enemy;
+	}
+
+	static Loot NewLoot(GameObject go) {
+		go.AddComponent<SphereCollider>().isTrigger = true;
+		go.AddComponent<MeshRenderer>();
+		return go.AddComponent<Loot>();
+	}
+}
