@@ -144,6 +144,9 @@ public static class Scene {
 		kit.typeOfKit = type;
 		kit.category = category;
 		kit.isInPreview = true;
+		// A price in coins: the shop sells a kit without one as an in-app purchase.
+		kit.costFirst = 100;
+		kit.costOther = 100;
 		return kit;
 	}
 
