@@ -1,0 +1,49 @@
+// Leaderboards: two players' scores, posted by the game at the end of a run, come back from the
+// server in rank order on the uber and boss boards, and a row's profile loads.
+using UnityEngine;
+using Xunit;
+
+public class LeaderboardTests {
+
+	[Fact]
+	public void TwoPlayersScoresComeBackInRankOrderAndARowsProfileLoads() {
+		Game game = Harness.Start();
+		Harness.Press("_comic[0]");
+		string first = game.platform.backend.PlayerProfile.id;
+		Play(game, 40f);
+
+		// The second player: another device with its own save folder, the same server (its id keeps
+		// the first four characters, which the save's key was made from once in this process).
+		PlayerLoop.Quit();
+		PlayerLoop.Reset();
+		Application.persistentDataPath += "-second";
+		SystemInfo.deviceUniqueIdentifier += "-second";
+		game = Harness.Restart();
+		Harness.Press("_comic[0]");
+		string second = game.platform.backend.PlayerProfile.id;
+		Assert.NotEqual(first, second);
+		Assert.Equal(first, game.leaderBoards.uberScores[0].playerid);
+		Play(game, 50f);
+
+		game.ShowHighscores();
+		Harness.Run(2f);
+		Assert.Equal(second, game.leaderBoards.uberScores[0].playerid);
+		Assert.Equal(first, game.leaderBoards.uberScores[1].playerid);
+		BossData boss = game.playerData.GetBoss("boss1");
+		Assert.Equal(second, boss.GetHighScore(0).playerid);
+		Assert.Equal(first, boss.GetHighScore(1).playerid);
+		// The first player's row, named by its score.
+		Harness.Press(game.leaderBoards.uberScores[1].score.ToString());
+		Assert.Equal(GameState.PROFILE, game.state);
+		Assert.True(GUIRecorder.FindButton("PROFILE.Follow") >= 0);
+	}
+
+	// A run on the first boss that scores that many knockouts and ends.
+	static void Play(Game game, float knockouts) {
+		Harness.Press("_texturePlay");
+		Harness.Press("_shopPlay");
+		game.sendScore(ScoreType.Knockout, knockouts, Vector3.zero);
+		game.sendPlayerDied();
+		Harness.Run(2f);
+	}
+}
