@@ -17,22 +17,16 @@ public class AccountTests {
 		Assert.Equal(AuthenticationStatus.Registered, game.platform.backend.authenticationStatus);
 
 		// Another device (its own save folder and id) on the same server.
-		string device = SystemInfo.deviceUniqueIdentifier;
-		PlayerLoop.Quit();
-		PlayerLoop.Reset();
-		Application.persistentDataPath += "-other";
-		SystemInfo.deviceUniqueIdentifier = device + "-other";
-		game = Harness.Restart();
+		game = Harness.OtherDevice();
 		Harness.Press("_comic[0]");
 		Connect("sam@example.com", "wrong12");
-		Assert.True(OnScreen("ACCOUNT.Username_Taken_Or_Wrong_Password"));
+		Assert.True(Harness.Shown("ACCOUNT.Username_Taken_Or_Wrong_Password"));
 		Assert.Equal(AuthenticationStatus.Anonymous, game.platform.backend.authenticationStatus);
 
 		Harness.Press("_texSocial[2]");
 		Harness.Press("ACCOUNT.Connect");
-		Assert.True(OnScreen("ACCOUNT.Login_Failed"));
+		Assert.True(Harness.Shown("ACCOUNT.Login_Failed"));
 		Assert.Equal(AuthenticationStatus.NotAuthenticated, game.platform.backend.authenticationStatus);
-		SystemInfo.deviceUniqueIdentifier = device;
 	}
 
 	// From the intro to the account screen; signs in with GameSparks with that user name and password.
@@ -44,9 +38,5 @@ public class AccountTests {
 		GUIRecorder.Type(2, password);
 		Harness.Run(0.1f);
 		Harness.Press("ACCOUNT.Connect");
-	}
-
-	static bool OnScreen(string label) {
-		return GUIRecorder.entries.Exists(delegate(GUIRecorder.Entry e) { return e.kind == "label" && e.text == label; });
 	}
 }

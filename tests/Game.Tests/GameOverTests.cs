@@ -8,8 +8,7 @@ public class GameOverTests {
 
 	[Fact]
 	public void DeathShowsGameOverAndRegistersTheBossAndUberScores() {
-		Game game = Harness.Start();
-		Play();
+		Game game = Harness.StartRun();
 		// The player lands on an enemy (a knockout scores), then runs into a car.
 		GameObject duck = new GameObject("Enemy");
 		duck.AddComponent<Enemy>();
@@ -18,7 +17,7 @@ public class GameOverTests {
 		Hit(game, Hurting());
 
 		Assert.Equal(GameState.GAME_OVER, game.state);
-		Assert.True(Shown("GAME_OVER.New_Highscore!"));
+		Assert.True(Harness.Shown("GAME_OVER.New_Highscore!"));
 		int score = game.currentBoss.localHighScore.score;
 		Assert.True(score > 0);
 		Assert.Equal(score, Board("ScoreByBoss.BossId.boss1"));
@@ -27,36 +26,27 @@ public class GameOverTests {
 
 	[Fact]
 	public void ContinuesSpendDryersAtADoublingCostThenOfferTheCheapestKeyPack() {
-		Game game = Harness.Start();
-		Play();
+		Game game = Harness.StartRun();
 		Hit(game, Hurting());
 		// No ad can be shown, so the free continue stays off the screen and the first continue costs a dryer.
-		Assert.False(Shown("_gameOverContinueFree"));
-		Assert.True(Shown("1 (5 left)"));
+		Assert.False(Harness.Shown("_gameOverContinueFree"));
+		Assert.True(Harness.Shown("1 (5 left)"));
 		Harness.Press("GAME_OVER.Dry_Me");
 		Assert.Equal(GameState.RUNNING, game.state);
 		Assert.Equal(4, game.playerData.keys);
 
 		Hit(game, Hurting());
-		Assert.True(Shown("2 (4 left)"));
+		Assert.True(Harness.Shown("2 (4 left)"));
 		Harness.Press("GAME_OVER.Dry_Me");
 		Assert.Equal(GameState.RUNNING, game.state);
 		Assert.Equal(2, game.playerData.keys);
 
 		Hit(game, Hurting());
-		Assert.True(Shown("€1"));
+		Assert.True(Harness.Shown("€1"));
 		PaymentSupportStore.paid = true;
 		Harness.Press("15 Dryers");
 		Assert.Equal(17, game.playerData.keys);
-		Assert.True(Shown("4 (17 left)"));
-	}
-
-	// From the comic through the first boss's play button and the shop's Play into a run.
-	internal static void Play() {
-		Harness.Press("_comic[0]");
-		Harness.Press("_texturePlay");
-		Harness.Press("_shopPlay");
-		Assert.Equal(GameState.RUNNING, Game.inst.state);
+		Assert.True(Harness.Shown("4 (17 left)"));
 	}
 
 	// A car: it kills the player at once.
@@ -70,10 +60,6 @@ public class GameOverTests {
 	internal static void Hit(Game game, GameObject thing) {
 		game.player.OnTriggerEnter(thing.AddComponent<BoxCollider>());
 		Harness.Run(4f);
-	}
-
-	internal static bool Shown(string text) {
-		return GUIRecorder.entries.Exists(delegate(GUIRecorder.Entry e) { return e.text == text; });
 	}
 
 	static int Board(string board) {

@@ -7,10 +7,7 @@ public class KeyboardTests {
 
 	[Fact]
 	public void KeysSteerJumpAndThrowThePauseButtonPausesAndEscapeResumes() {
-		Game game = Harness.Start();
-		Harness.Press("_comic[0]");
-		Harness.Press("_texturePlay");
-		Harness.Press("_shopPlay");
+		Game game = Harness.StartRun();
 		Assert.Equal(ControlScheme.KEYBOARD, game.playerData.controlScheme);
 		Transform body = game.player.transform;
 		Press(KeyCode.LeftArrow);

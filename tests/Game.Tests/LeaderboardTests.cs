@@ -12,13 +12,8 @@ public class LeaderboardTests {
 		string first = game.platform.backend.PlayerProfile.id;
 		Play(game, 40f);
 
-		// The second player: another device with its own save folder, the same server (its id keeps
-		// the first four characters, which the save's key was made from once in this process).
-		PlayerLoop.Quit();
-		PlayerLoop.Reset();
-		Application.persistentDataPath += "-second";
-		SystemInfo.deviceUniqueIdentifier += "-second";
-		game = Harness.Restart();
+		// The second player: another device on the same server.
+		game = Harness.OtherDevice();
 		Harness.Press("_comic[0]");
 		string second = game.platform.backend.PlayerProfile.id;
 		Assert.NotEqual(first, second);

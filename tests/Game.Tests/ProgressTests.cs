@@ -1,7 +1,5 @@
 // Progress jobs: what the player owns survives a restart, a save failing its checksum is wiped for a
 // fresh start, and time loot picked up to its count makes a prize that the next intro claims.
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -9,7 +7,7 @@ public class ProgressTests {
 
 	[Fact]
 	public void ProgressSurvivesARestartAndASaveFailingItsChecksumStartsFresh() {
-		Game game = Start();
+		Game game = Harness.Start(Content);
 		Harness.Press("_comic[0]");
 		PlayerData data = game.playerData;
 		data.EarnCredits(CreditsType.Coins, 700, EarnCreditsMethod.Prize);
@@ -19,7 +17,7 @@ public class ProgressTests {
 		data.character = new CharacterData(game.GetCharacter("char2"));
 		Harness.Run(6f);
 
-		data = Restart().playerData;
+		data = Harness.Restart(Content).playerData;
 		Assert.Equal(GameState.INTRO, Game.inst.state);
 		Assert.Equal(700, data.credits);
 		Assert.Equal(8, data.keys);
@@ -31,7 +29,7 @@ public class ProgressTests {
 		DataWriter forged = new DataWriter("forged", "data.bin");
 		forged.SetInt(DataKey.Credits, 99999);
 		forged.ChecksumSet();
-		data = Restart().playerData;
+		data = Harness.Restart(Content).playerData;
 		Assert.Equal(GameState.COMIC, Game.inst.state);
 		Assert.Equal(0, data.credits);
 		Assert.Equal(5, data.keys);
@@ -42,11 +40,7 @@ public class ProgressTests {
 
 	[Fact]
 	public void TimeLootPickedToItsCountMakesAPrizeThatTheNextIntroClaims() {
-		Game game = Start();
-		Harness.Press("_comic[0]");
-		Harness.Press("_texturePlay");
-		Harness.Press("_shopPlay");
-		Assert.Equal(GameState.RUNNING, game.state);
+		Game game = Harness.StartRun(Content);
 		// The road's time loot touched three times: the trigger message, as Unity would send it.
 		for (int i = 0; i < 3; i++) {
 			GameObject loot = new GameObject("TimeLoot");
@@ -69,29 +63,11 @@ public class ProgressTests {
 		Assert.Equal(GameState.INTRO, game.state);
 	}
 
-	// The host's scene with what these jobs need beside it: a second character, and a prize that
+	// What these jobs need beside the host's content: a second character, and a prize that
 	// loot1 hands out after three pick-ups.
-	static Game Start() {
-		PlayerLoop.Reset();
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "soak-tests-" + Guid.NewGuid().ToString("N"));
-		GSServer.Reset();
-		return Restart();
-	}
-
-	static Game Restart() {
-		if (Game.inst != null) {
-			PlayerLoop.Quit();
-		}
-		PlayerLoop.Reset();
-		Game game = Scene.Build();
+	static void Content(Game game) {
 		AddOnContent content = game._defaultAddOn;
-		CharacterDef runner = new CharacterDef();
-		runner.id = "char2";
-		runner.isInPreview = true;
-		GameObject body = GameObject.CreatePrefab("char2");
-		body.AddComponent<SkinnedMeshRenderer>().rootBone = body.transform;
-		runner.prefab = body.transform;
-		content.characters = new CharacterDef[] { content.characters[0], runner };
+		Harness.AddCharacter(game, "char2");
 		PrizeDef prize = new PrizeDef();
 		prize.id = "prize1";
 		prize.chance = 100;
@@ -103,7 +79,5 @@ public class ProgressTests {
 		prize.celebrationPrefab = GameObject.CreatePrefab("celebration").transform;
 		content.timeLoot[0].countNeeded = 3;
 		content.timeLoot[0].prizes = new PrizeDef[] { prize };
-		Harness.Run(3f);
-		return game;
 	}
 }

@@ -7,10 +7,7 @@ public class RunTests {
 
 	[Fact]
 	public void ShopPlayRunsOnARoadBuiltAheadAndScoresDistanceAfterTheTutorial() {
-		Game game = Harness.Start();
-		Harness.Press("_comic[0]");
-		Harness.Press("_texturePlay");
-		Harness.Press("_shopPlay");
+		Game game = Harness.StartRun();
 		Assert.Equal(GameState.RUNNING, game.state);
 		Transform runner = game.player.transform.parent;
 		float x = runner.position.x;

@@ -22,12 +22,12 @@ public class SettingsTests {
 	public void MusicAndSoundTogglesTakeEffectAndAreSavedTextsComeFromTheLanguageFile() {
 		Game game = Harness.Start();
 		Harness.Press("_comic[0]");
-		Assert.True(OnScreen("You: 0"));
+		Assert.True(Harness.Shown("You: 0"));
 		Assert.True(game._music.isPlaying);
 		Assert.Equal(1f, AudioListener.volume);
 
 		Harness.Press("_introSettings");
-		Assert.True(OnScreen("V1.137"));
+		Assert.True(Harness.Shown("V1.137"));
 		game.playerData.musicEnabled = false;
 		game.playerData.soundFxEnabled = false;
 		game.UpdateAudioSettings();
@@ -39,9 +39,5 @@ public class SettingsTests {
 		Assert.False(game.playerData.musicEnabled);
 		Assert.False(game._music.isPlaying);
 		Assert.Equal(0f, AudioListener.volume);
-	}
-
-	static bool OnScreen(string label) {
-		return GUIRecorder.entries.Exists(delegate(GUIRecorder.Entry e) { return e.kind == "label" && e.text == label; });
 	}
 }

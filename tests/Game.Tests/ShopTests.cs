@@ -1,7 +1,5 @@
 // Shop jobs: kits, modifiers and characters bought with coins and equipped, the shop's refusals, and
 // coin packs bought through the billing stand-in, unpaid and paid.
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -9,7 +7,7 @@ public class ShopTests {
 
 	[Fact]
 	public void ACharacterAModifierAndAKitAreBoughtWithCoinsAndEquippingMovesStock() {
-		Game game = Start();
+		Game game = Harness.Start(Content);
 		Harness.Press("_comic[0]");
 		game.playerData.EarnCredits(CreditsType.Coins, 1000, EarnCreditsMethod.Prize);
 		Harness.Press("_texturePlay");
@@ -37,7 +35,7 @@ public class ShopTests {
 
 	[Fact]
 	public void TheShopRefusesTooFewCoinsALockedItemAndStockPastItsMaximum() {
-		Game game = Start();
+		Game game = Harness.Start(Content);
 		Harness.Press("_comic[0]");
 		Harness.Press("_texturePlay");
 		Harness.Press("_shopNextChar");
@@ -62,7 +60,7 @@ public class ShopTests {
 
 	[Fact]
 	public void ACoinPackIsAnsweredUnpaidThenPaidCreditsCoinsDryersAndTheMultiplier() {
-		Game game = Start();
+		Game game = Harness.Start(Content);
 		string reported = "none";
 		game.onIAPResult += delegate(string error, IAPDef pack) { reported = error; };
 		Harness.Press("_comic[0]");
@@ -95,31 +93,17 @@ public class ShopTests {
 		Harness.Run(2f);
 	}
 
-	// The host's scene with what the shop sells beside it: a second character, a hat and a cap that
+	// What the shop sells beside the host's content: a second character, a hat and a cap that
 	// beating boss2 unlocks, and the health kit's price and stock limit.
-	static Game Start() {
-		PlayerLoop.Reset();
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "soak-tests-" + Guid.NewGuid().ToString("N"));
-		GSServer.Reset();
-		PaymentSupportStore.paid = false;
-		Game game = Scene.Build();
+	static void Content(Game game) {
 		AddOnContent content = game._defaultAddOn;
-		CharacterDef runner = new CharacterDef();
-		runner.id = "char2";
+		CharacterDef runner = Harness.AddCharacter(game, "char2");
 		runner.costFirst = 300;
 		runner.sortKey = 1;
-		runner.isInPreview = true;
-		GameObject body = GameObject.CreatePrefab("char2");
-		body.AddComponent<SkinnedMeshRenderer>().rootBone = body.transform;
-		runner.prefab = body.transform;
-		content.characters = new CharacterDef[] { content.characters[0], runner };
 		content.modifiers = new ModifierDef[] { Modifier("mod_hat", 200), Modifier("mod_cap", 50) };
 		content.modifiers[1].unlockMethod = UnlockMethod.UnlockWithBoss;
 		content.modifiers[1].unlockerId = "boss2";
-		content.kits[1].costFirst = content.kits[1].costOther = 100;
 		content.kits[1].maxStock = 7;
-		Harness.Run(3f);
-		return game;
 	}
 
 	static ModifierDef Modifier(string id, int cost) {

@@ -10,7 +10,7 @@ public class SoakTests {
 
 	[Fact]
 	public void DropsAndExplosionsSoakEnemiesDoubleSoakJumpSoakKnockOutAndAStreakScores() {
-		Game game = StartRun();
+		Game game = Harness.StartRun();
 		List<ScoreType> scores = new List<ScoreType>();
 		float streak = 0;
 		game.onScore += delegate(ScoreType type, float modifier, Vector3 pt) {
@@ -57,7 +57,7 @@ public class SoakTests {
 
 	[Fact]
 	public void LootAddsCoinsTimesTheMultiplierBankedOnRelaunchBalloonsWaterHealthAndKeys() {
-		Game game = StartRun();
+		Game game = Harness.StartRun();
 		GameSession session = Session(game);
 		game.playerData.coinMultiplier = 2;
 		int credits = game.playerData.credits, keys = game.playerData.keys;
@@ -90,7 +90,7 @@ public class SoakTests {
 
 	[Fact]
 	public void OnceTheBossesCoinsForTheDayArePickedNoCoinComesTillTheNextDay() {
-		Game game = StartRun();
+		Game game = Harness.StartRun();
 		game.currentBoss.coinsAvailable = 3;
 		Loot coin = NewLoot(new GameObject("Coin"));
 		coin._credits = 3;
@@ -112,7 +112,7 @@ public class SoakTests {
 
 	[Fact]
 	public void AKitTakesStockRefusesASecondOfItsKindReloadsAndFreesItsSlotWhenItRunsOut() {
-		Game game = StartRun();
+		Game game = Harness.StartRun();
 		GameSession session = Session(game);
 		KitDef gun = game.GetKit("kit_gun1");
 		PressKit(KitCat.OFFENCE);
@@ -142,7 +142,7 @@ public class SoakTests {
 
 	[Fact]
 	public void TheSupplyDroneBringsBalloonsWhenTheyRunOut() {
-		Game game = StartRun();
+		Game game = Harness.StartRun();
 		SupplyDroneLauncher launcher = new GameObject("DroneLauncher").AddComponent<SupplyDroneLauncher>();
 		launcher.transform.parent = game.player.transform.parent;
 		GameObject drone = GameObject.CreatePrefab("Drone");
@@ -165,16 +165,6 @@ public class SoakTests {
 		sent.SendMessage("OnDrop");
 		game.player.SendMessage("OnTriggerEnter", supplies.collider);
 		Assert.Equal(game.droneDefaultAmount, game.player.balloons);
-	}
-
-	// From a fresh start: the comic, the first boss's Play, the shop's Play.
-	static Game StartRun() {
-		Game game = Harness.Start();
-		Harness.Press("_comic[0]");
-		Harness.Press("_texturePlay");
-		Harness.Press("_shopPlay");
-		Assert.Equal(GameState.RUNNING, game.state);
-		return game;
 	}
 
 	// The player's health, water and balloons in this life.
