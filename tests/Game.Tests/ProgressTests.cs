@@ -58,7 +58,7 @@ public class ProgressTests {
 		Assert.Equal(keys + 2, game.playerData.keys);
 		int coins = game.playerData.credits - credits;
 		Assert.True(coins >= 100 && coins < 200 && coins % 10 == 0);
-		Assert.Contains(GUIRecorder.entries, e => e.text == coins.ToString());
+		Assert.True(Harness.Shown(coins.ToString()));
 		Harness.Press("_prizeNext");
 		Assert.Equal(GameState.INTRO, game.state);
 	}

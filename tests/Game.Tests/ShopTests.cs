@@ -48,7 +48,7 @@ public class ShopTests {
 
 		game.playerData.EarnCredits(CreditsType.Coins, 1000, EarnCreditsMethod.Prize);
 		Tap("_textureNoMod[0]");
-		Assert.Contains(GUIRecorder.entries, e => e.text == "Beat boss2 to unlock");
+		Assert.True(Harness.Shown("Beat boss2 to unlock"));
 		Assert.Single(GUIRecorder.entries, e => e.kind == "button" && e.text == "_textureBuyButton");
 
 		Tap("_textureKit");
