@@ -93,10 +93,7 @@ public static class Scene {
 		// Its health and water tank.
 		runner.baseHealth = 100;
 		runner.baseWaterCap = 100;
-		// The character's body: a blank placeholder mesh that is its own root bone.
-		GameObject body = GameObject.CreatePrefab("char1");
-		body.AddComponent<SkinnedMeshRenderer>().rootBone = body.transform;
-		runner.prefab = body.transform;
+		runner.prefab = Body("char1");
 		content.characters = new CharacterDef[] { runner };
 		content.kits = new KitDef[] {
 			Kit("kit_gun1", KitType.WaterCannon, KitCat.OFFENCE),
@@ -110,6 +107,13 @@ public static class Scene {
 		TimeLootDef loot = new TimeLootDef();
 		loot.id = "loot1";
 		content.timeLoot = new TimeLootDef[] { loot };
+	}
+
+	// A character's body: a blank placeholder mesh that is its own root bone.
+	public static Transform Body(string id) {
+		GameObject body = GameObject.CreatePrefab(id);
+		body.AddComponent<SkinnedMeshRenderer>().rootBone = body.transform;
+		return body.transform;
 	}
 
 	static BossDef Boss(string id, int sortKey) {
@@ -137,7 +141,7 @@ public static class Scene {
 		return gun;
 	}
 
-	static KitDef Kit(string id, KitType type, KitCat category) {
+	public static KitDef Kit(string id, KitType type, KitCat category) {
 		KitDef kit = new KitDef();
 		kit.id = id;
 		kit.name = id;
@@ -167,6 +171,8 @@ public static class Scene {
 		Size(player, "_textureRank", 3);
 		Size(player, "_texSocial", Enum.GetValues(typeof(SocialConnectType)).Length);
 		Size(player, "_textureSettings", 2);
+		// More that its screens index at fixed places: the uber score line, a profile row's five parts,
+		// a slot per modifier placement and kit category, and one comic page.
 		Size(player, "_bossUberScoreBack", 2);
 		Size(player, "_profileAchievementProto", 5);
 		Size(player, "_shopMods", 3);

@@ -8,11 +8,9 @@ public class BossTests {
 	[Fact]
 	public void BossFallsToUnlockTheNextAndAllCrownsShowTheirReward() {
 		// The add-on content also holds the kit that picking all of the first boss's crowns unlocks.
-		KitDef reward = new KitDef();
-		reward.id = reward.name = "kit_crowns";
+		KitDef reward = Scene.Kit("kit_crowns", KitType.Shield, KitCat.DEFENCE);
 		reward.unlockMethod = UnlockMethod.PickAllBossCrowns;
 		reward.unlockerId = "boss1";
-		reward.isInPreview = true;
 		Game game = Harness.StartRun(delegate(Game g) {
 			List<KitDef> kits = new List<KitDef>(g._defaultAddOn.kits);
 			kits.Add(reward);
@@ -37,16 +35,10 @@ public class BossTests {
 		Harness.Press("_bossDefeatedNext");
 		Assert.Equal(GameState.RUNNING, game.state);
 
-		List<Collider> crowns = new List<Collider>();
 		for (int i = 0; i < 6; i++) {
-			Loot crown = new GameObject("Crown").AddComponent<Loot>();
+			Loot crown = Harness.NewLoot(new GameObject("Crown"));
 			crown._crownIndex = i;
-			crown.gameObject.AddComponent<MeshRenderer>();
-			crowns.Add(crown.gameObject.AddComponent<BoxCollider>());
-		}
-		Harness.Run(1f);
-		foreach (Collider crown in crowns) {
-			game.player.OnTriggerEnter(crown);
+			Harness.Pick(game, crown);
 		}
 		Harness.Press("_hudPauseButton");
 		Harness.Press("_pauseExit");

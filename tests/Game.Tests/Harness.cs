@@ -56,11 +56,22 @@ public static class Harness {
 		CharacterDef added = new CharacterDef();
 		added.id = id;
 		added.isInPreview = true;
-		GameObject body = GameObject.CreatePrefab(id);
-		body.AddComponent<SkinnedMeshRenderer>().rootBone = body.transform;
-		added.prefab = body.transform;
+		added.prefab = Scene.Body(id);
 		game._defaultAddOn.characters = new CharacterDef[] { game._defaultAddOn.characters[0], added };
 		return added;
+	}
+
+	// Loot on that object: a trigger the player can touch.
+	public static Loot NewLoot(GameObject go) {
+		go.AddComponent<SphereCollider>().isTrigger = true;
+		go.AddComponent<MeshRenderer>();
+		return go.AddComponent<Loot>();
+	}
+
+	// The player touches the loot a frame after it appeared: the trigger message, as Unity sends it.
+	public static void Pick(Game game, Loot loot) {
+		Run(0.1f);
+		game.player.SendMessage("OnTriggerEnter", loot.collider);
 	}
 
 	public static void Run(float seconds) {

@@ -41,13 +41,11 @@ public class ProgressTests {
 	[Fact]
 	public void TimeLootPickedToItsCountMakesAPrizeThatTheNextIntroClaims() {
 		Game game = Harness.StartRun(Content);
-		// The road's time loot touched three times: the trigger message, as Unity would send it.
+		// The road's time loot touched three times.
 		for (int i = 0; i < 3; i++) {
-			GameObject loot = new GameObject("TimeLoot");
-			loot.AddComponent<MeshRenderer>();
-			loot.AddComponent<Loot>()._timeLootId = "loot1";
-			Harness.Run(0.1f);
-			game.player.OnTriggerEnter(loot.AddComponent<BoxCollider>());
+			Loot loot = Harness.NewLoot(new GameObject("TimeLoot"));
+			loot._timeLootId = "loot1";
+			Harness.Pick(game, loot);
 		}
 		int credits = game.playerData.credits;
 		int keys = game.playerData.keys;

@@ -70,13 +70,13 @@ public class SoakTests {
 		Assert.Equal(4, game.player.balloons);
 		Assert.Equal(70, session.hp);
 
-		Loot loot = NewLoot(new GameObject("Loot"));
+		Loot loot = Harness.NewLoot(new GameObject("Loot"));
 		loot._credits = 2;
 		loot._balloons = 3;
 		loot._waterRefill = 20;
 		loot._health = 10;
 		loot._keys = 2;
-		Pick(game, loot);
+		Harness.Pick(game, loot);
 		Assert.Equal(4, game.player.credits);
 		Assert.Equal(5, game.player.balloons);
 		Assert.Equal(20, session.water);
@@ -92,15 +92,15 @@ public class SoakTests {
 	public void OnceTheBossesCoinsForTheDayArePickedNoCoinComesTillTheNextDay() {
 		Game game = Harness.StartRun();
 		game.currentBoss.coinsAvailable = 3;
-		Loot coin = NewLoot(new GameObject("Coin"));
+		Loot coin = Harness.NewLoot(new GameObject("Coin"));
 		coin._credits = 3;
-		Pick(game, coin);
+		Harness.Pick(game, coin);
 		Assert.Equal(0, game.currentBoss.coinsAvailable);
 
 		// A coin an enemy drops now is not spawned.
 		SpawnSet drops = new SpawnSet();
 		drops.spawns = new SpawnChance[] { new SpawnChance() };
-		drops.spawns[0].prefab = NewLoot(GameObject.CreatePrefab("Coin")).gameObject;
+		drops.spawns[0].prefab = Harness.NewLoot(GameObject.CreatePrefab("Coin")).gameObject;
 		drops.spawns[0].prefab.GetComponent<Loot>()._credits = 1;
 		Transform dropped = drops.spawn(game.player.transform, null, 3, 10, drops.spawns[0]);
 		Harness.Run(0.1f);
@@ -125,7 +125,7 @@ public class SoakTests {
 		Assert.Equal(4, game.playerData.GetGearStock("kit_gun1"));
 		Assert.Same(active, game.offenceKitDeactivator);
 
-		Loot reload = NewLoot(new GameObject("Reload"));
+		Loot reload = Harness.NewLoot(new GameObject("Reload"));
 		reload._kitId = "kit_gun1";
 		Harness.Run(0.1f);
 		int water = session.water;
@@ -150,7 +150,7 @@ public class SoakTests {
 		launcher._defaultDrone = drone.AddComponent<SupplyDrone>();
 		launcher._defaultDrone._suppliesAttachmentPt = GameObject.CreatePrefab("Hook").transform;
 		launcher._defaultDrone._suppliesAttachmentPt.parent = drone.transform;
-		launcher._defaultDrone._lootPrefab = NewLoot(GameObject.CreatePrefab("Supplies"));
+		launcher._defaultDrone._lootPrefab = Harness.NewLoot(GameObject.CreatePrefab("Supplies"));
 		for (int i = game.player.balloons; i > 0; i--) {
 			Input.Press(KeyCode.Space);
 			Harness.Run(0.4f);
@@ -178,11 +178,6 @@ public class SoakTests {
 		Harness.Run(0.1f);
 	}
 
-	static void Pick(Game game, Loot loot) {
-		Harness.Run(0.1f);
-		game.player.SendMessage("OnTriggerEnter", loot.collider);
-	}
-
 	static Enemy NewEnemy(Vector3 at) {
 		GameObject go = new GameObject("Enemy");
 		go.transform.position = at;
@@ -191,11 +186,5 @@ public class SoakTests {
 		Enemy enemy = go.AddComponent<Enemy>();
 		enemy._hp = 0.5f;
 		return enemy;
-	}
-
-	static Loot NewLoot(GameObject go) {
-		go.AddComponent<SphereCollider>().isTrigger = true;
-		go.AddComponent<MeshRenderer>();
-		return go.AddComponent<Loot>();
 	}
 }
