@@ -13,7 +13,8 @@ namespace UnityEngine {
 	public static class Application {
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
-		public static string persistentDataPath = Path.GetFullPath(string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH")) ? "data" : Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH"));
+		static readonly string _path = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+		public static string persistentDataPath = Path.GetFullPath(string.IsNullOrEmpty(_path) ? "data" : _path);
 		public static bool isPlaying = true, isEditor, isMobilePlatform;
 		public static RuntimePlatform platform = RuntimePlatform.WindowsPlayer;
 		public static SystemLanguage systemLanguage = SystemLanguage.English;

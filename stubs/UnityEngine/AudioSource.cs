@@ -4,7 +4,7 @@ namespace UnityEngine {
 		AudioClip _clip;
 		bool _playing;
 		public float volume = 1f, pitch = 1f;
-		public bool loop, mute;
+		public bool loop;
 
 		// As in Unity, giving a playing source another clip stops it.
 		public AudioClip clip { get { return _clip; } set { if (value != _clip) _playing = false; _clip = value; } }

@@ -4,8 +4,7 @@ using System;
 
 namespace UnityEngine {
 	public class Camera : Behaviour {
-		public float fieldOfView = 60f, nearClipPlane = 0.3f, orthographicSize = 5f;
-		public bool orthographic;
+		public float fieldOfView = 60f, nearClipPlane = 0.3f;
 
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
@@ -20,7 +19,6 @@ namespace UnityEngine {
 		// A ray from the near plane through a screen point (pixels, origin bottom left).
 		public Ray ScreenPointToRay(Vector3 position) {
 			float x = 2f * position.x / Screen.width - 1f, y = 2f * position.y / Screen.height - 1f;
-			if (orthographic) return new Ray(transform.TransformPoint(new Vector3(x * orthographicSize * aspect, y * orthographicSize, nearClipPlane)), transform.forward);
 			float h = (float)Math.Tan(fieldOfView * Math.PI / 360.0);
 			Vector3 d = transform.rotation * new Vector3(x * h * aspect, y * h, 1f);
 			return new Ray(transform.position + d * nearClipPlane, d);

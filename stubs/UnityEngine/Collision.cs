@@ -2,7 +2,6 @@
 namespace UnityEngine {
 	public class Collision {
 		public Collider collider;
-		public Vector3 relativeVelocity;
 
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }

@@ -1,7 +1,4 @@
 // Stand-in for Unity's Font (Unity is not here): a named font; no glyphs are drawn.
 namespace UnityEngine {
-	public class Font : Object {
-		public Font() { }
-		public Font(string name) { this.name = name; }
-	}
+	public class Font : Object { }
 }

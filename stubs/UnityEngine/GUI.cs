@@ -6,8 +6,7 @@ namespace UnityEngine {
 
 		public static void Label(Rect position, string text, GUIStyle style) { GUIRecorder.Add("label", text, position); }
 		public static void Label(Rect position, GUIContent content, GUIStyle style) { GUIRecorder.Add("label", content.text, position); }
-		public static void DrawTexture(Rect position, Texture image) { GUIRecorder.Add("texture", image.name, position); }
-		public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords) { DrawTexture(position, image); }
+		public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords) { GUIRecorder.Add("texture", image.name, position); }
 		public static bool Button(Rect position, string text, GUIStyle style) { return GUIRecorder.Button(position, text); }
 		public static string TextField(Rect position, string text, GUIStyle style) { return GUIRecorder.TextField(position, text); }
 

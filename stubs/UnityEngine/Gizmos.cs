@@ -2,7 +2,7 @@
 namespace UnityEngine {
 	public static class Gizmos {
 		public static Color color = Color.white;
-		public static Matrix4x4 matrix = Matrix4x4.identity;
+		public static Matrix4x4 matrix;
 
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawSphere(Vector3 center, float radius) { }

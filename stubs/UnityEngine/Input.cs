@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input, KeyCode and Gyroscope (Unity is not here): keys fed by the host or tests
-// (Press, Hold: stand-in additions); the desktop has no gyroscope, so it stays off.
+// (Press: a stand-in addition); the desktop has no gyroscope, so it stays off.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -32,7 +32,7 @@ namespace UnityEngine {
 			Hold(key, true);
 			_tapped.Add(key);
 		}
-		public static void Hold(KeyCode key, bool down) {
+		static void Hold(KeyCode key, bool down) {
 			if (down ? _held.Add(key) : _held.Remove(key)) (down ? _down : _up).Add(key);
 		}
 

@@ -9,14 +9,11 @@ namespace UnityEngine {
 
 		public Material(Shader shader) { this.shader = shader; }
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { object t; return _props.TryGetValue("_MainTex", out t) ? (Texture)t : null; } set { _props["_MainTex"] = value; } }
 		public int passCount { get { return 1; } }
 
 		public void SetFloat(string name, float value) { _props[name] = value; }
 		public void SetVector(string name, Vector4 value) { _props[name] = value; }
 		public void SetColor(string name, Color value) { _props[name] = value; }
-		public Color GetColor(string name) { object c; return _props.TryGetValue(name, out c) ? (Color)c : Color.white; }
 		public bool SetPass(int pass) { return true; }
 	}
 }

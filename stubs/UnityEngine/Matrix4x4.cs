@@ -1,22 +1,5 @@
-// Stand-in for Unity's Matrix4x4 (Unity is not here): a 4x4 transform matrix, mRC being row R, column C.
+// Stand-in for Unity's Matrix4x4 (Unity is not here): only handed to Gizmos.matrix, which draws nothing, so
+// it holds no numbers.
 namespace UnityEngine {
-	public struct Matrix4x4 {
-		public float m00, m01, m02, m03;
-		public float m10, m11, m12, m13;
-		public float m20, m21, m22, m23;
-		public float m30, m31, m32, m33;
-
-		public static Matrix4x4 identity { get { Matrix4x4 m = new Matrix4x4(); m.m00 = m.m11 = m.m22 = m.m33 = 1f; return m; } }
-
-		// Translation, then rotation, then scale: p' = pos + rot * (scale * p).
-		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) {
-			Vector3 x = q * new Vector3(s.x, 0f, 0f), y = q * new Vector3(0f, s.y, 0f), z = q * new Vector3(0f, 0f, s.z);
-			Matrix4x4 m = identity;
-			m.m00 = x.x; m.m10 = x.y; m.m20 = x.z;
-			m.m01 = y.x; m.m11 = y.y; m.m21 = y.z;
-			m.m02 = z.x; m.m12 = z.y; m.m22 = z.z;
-			m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
-			return m;
-		}
-	}
+	public struct Matrix4x4 { }
 }

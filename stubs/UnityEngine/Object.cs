@@ -59,10 +59,6 @@ namespace UnityEngine {
 		public static void Destroy(Object obj) {
 			if (obj != null && !pending.Contains(obj)) pending.Add(obj);
 		}
-		public static void DestroyImmediate(Object obj) {
-			pending.Remove(obj);
-			Kill(obj);
-		}
 
 		internal static void DestroyPending() {
 			while (pending.Count > 0) {

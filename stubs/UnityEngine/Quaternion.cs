@@ -80,14 +80,8 @@ namespace UnityEngine {
 			get { float m = (float)Math.Sqrt(Dot(this, this)); return m < Mathf.Epsilon ? identity : new Quaternion(x / m, y / m, z / m, w / m); }
 		}
 
-		// Normalized linear interpolation along the shorter way, t clamped to [0, 1].
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) {
-			t = Mathf.Clamp01(t);
-			float s = Dot(a, b) < 0f ? -1f : 1f;
-			return new Quaternion(a.x + (s * b.x - a.x) * t, a.y + (s * b.y - a.y) * t, a.z + (s * b.z - a.z) * t, a.w + (s * b.w - a.w) * t).normalized;
-		}
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
-		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t) {
+		static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t) {
 			float d = Dot(a, b);
 			if (d < 0f) {
 				d = -d; b = new Quaternion(-b.x, -b.y, -b.z, -b.w);

@@ -9,7 +9,6 @@ namespace UnityEngine {
 		public Quaternion inertiaTensorRotation = Quaternion.identity;
 		public float mass = 1f;
 		public bool isKinematic;
-		public bool useGravity = true;
 
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode) {

@@ -13,8 +13,6 @@ namespace UnityEngine {
 		public static float time { get { return (float)(_inFixed ? _fixedTime : _time); } }
 		public static float deltaTime { get { return _inFixed ? fixedDeltaTime : _deltaTime; } }
 		public static float fixedTime { get { return (float)_fixedTime; } }
-		public static float unscaledTime { get { return (float)unscaled; } }
-		public static float realtimeSinceStartup { get { return (float)unscaled; } }
 
 		internal static void Advance(float frameTime) {
 			frameCount++;

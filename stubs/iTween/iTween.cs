@@ -11,15 +11,10 @@ using UnityEngine;
 public class iTween : MonoBehaviour {
 
 	public enum EaseType {
-		easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic,
-		easeInQuart, easeOutQuart, easeInOutQuart, easeInQuint, easeOutQuint, easeInOutQuint,
-		easeInSine, easeOutSine, easeInOutSine, easeInExpo, easeOutExpo, easeInOutExpo,
-		easeInCirc, easeOutCirc, easeInOutCirc, linear, spring,
-		easeInBounce, easeOutBounce, easeInOutBounce, easeInBack, easeOutBack, easeInOutBack,
-		easeInElastic, easeOutElastic, easeInOutElastic
+		easeOutCubic, easeInQuint, easeInExpo, easeOutExpo, easeInOutExpo, easeOutBounce, easeInOutBack, easeOutElastic
 	}
 
-	public enum LoopType { none, loop, pingPong }
+	public enum LoopType { none, pingPong }
 
 	public delegate float EasingFunction(float start, float end, float value);
 
@@ -100,7 +95,7 @@ public class iTween : MonoBehaviour {
 		}
 		if (_loop != LoopType.none) {
 			_done = 0f;
-			_reverse = _loop == LoopType.pingPong && !_reverse;
+			_reverse = !_reverse;
 			return;
 		}
 		Destroy(this);
@@ -116,53 +111,8 @@ public class iTween : MonoBehaviour {
 		return (EasingFunction)Delegate.CreateDelegate(typeof(EasingFunction), typeof(iTween).GetMethod(type.ToString()));
 	}
 
-	public static float linear(float start, float end, float value) { return start + (end - start) * value; }
-
-	public static float spring(float start, float end, float value) {
-		// overshoots and settles with a damped swing
-		return start + (end - start) * (1f - MathF.Cos(value * MathF.PI * 2.5f) * MathF.Exp(-6f * value));
-	}
-
-	public static float easeInQuad(float start, float end, float value) { return (end - start) * value * value + start; }
-	public static float easeOutQuad(float start, float end, float value) { return -(end - start) * value * (value - 2f) + start; }
-	public static float easeInOutQuad(float start, float end, float value) {
-		value *= 2f;
-		if (value < 1f) return (end - start) / 2f * value * value + start;
-		value--;
-		return -(end - start) / 2f * (value * (value - 2f) - 1f) + start;
-	}
-
-	public static float easeInCubic(float start, float end, float value) { return (end - start) * value * value * value + start; }
 	public static float easeOutCubic(float start, float end, float value) { value--; return (end - start) * (value * value * value + 1f) + start; }
-	public static float easeInOutCubic(float start, float end, float value) {
-		value *= 2f;
-		if (value < 1f) return (end - start) / 2f * value * value * value + start;
-		value -= 2f;
-		return (end - start) / 2f * (value * value * value + 2f) + start;
-	}
-
-	public static float easeInQuart(float start, float end, float value) { return (end - start) * value * value * value * value + start; }
-	public static float easeOutQuart(float start, float end, float value) { value--; return -(end - start) * (value * value * value * value - 1f) + start; }
-	public static float easeInOutQuart(float start, float end, float value) {
-		value *= 2f;
-		if (value < 1f) return (end - start) / 2f * value * value * value * value + start;
-		value -= 2f;
-		return -(end - start) / 2f * (value * value * value * value - 2f) + start;
-	}
-
 	public static float easeInQuint(float start, float end, float value) { return (end - start) * value * value * value * value * value + start; }
-	public static float easeOutQuint(float start, float end, float value) { value--; return (end - start) * (value * value * value * value * value + 1f) + start; }
-	public static float easeInOutQuint(float start, float end, float value) {
-		value *= 2f;
-		if (value < 1f) return (end - start) / 2f * value * value * value * value * value + start;
-		value -= 2f;
-		return (end - start) / 2f * (value * value * value * value * value + 2f) + start;
-	}
-
-	public static float easeInSine(float start, float end, float value) { return -(end - start) * MathF.Cos(value * MathF.PI / 2f) + (end - start) + start; }
-	public static float easeOutSine(float start, float end, float value) { return (end - start) * MathF.Sin(value * MathF.PI / 2f) + start; }
-	public static float easeInOutSine(float start, float end, float value) { return -(end - start) / 2f * (MathF.Cos(MathF.PI * value) - 1f) + start; }
-
 	public static float easeInExpo(float start, float end, float value) { return value == 0f ? start : (end - start) * MathF.Pow(2f, 10f * (value - 1f)) + start; }
 	public static float easeOutExpo(float start, float end, float value) { return value == 1f ? end : (end - start) * (1f - MathF.Pow(2f, -10f * value)) + start; }
 	public static float easeInOutExpo(float start, float end, float value) {
@@ -173,15 +123,6 @@ public class iTween : MonoBehaviour {
 		return (end - start) / 2f * (2f - MathF.Pow(2f, -10f * value)) + start;
 	}
 
-	public static float easeInCirc(float start, float end, float value) { return -(end - start) * (MathF.Sqrt(1f - value * value) - 1f) + start; }
-	public static float easeOutCirc(float start, float end, float value) { value--; return (end - start) * MathF.Sqrt(1f - value * value) + start; }
-	public static float easeInOutCirc(float start, float end, float value) {
-		value *= 2f;
-		if (value < 1f) return -(end - start) / 2f * (MathF.Sqrt(1f - value * value) - 1f) + start;
-		value -= 2f;
-		return (end - start) / 2f * (MathF.Sqrt(1f - value * value) + 1f) + start;
-	}
-
 	public static float easeOutBounce(float start, float end, float value) {
 		float c = end - start;
 		if (value < 1f / 2.75f) return c * 7.5625f * value * value + start;
@@ -189,22 +130,6 @@ public class iTween : MonoBehaviour {
 		if (value < 2.5f / 2.75f) { value -= 2.25f / 2.75f; return c * (7.5625f * value * value + 0.9375f) + start; }
 		value -= 2.625f / 2.75f;
 		return c * (7.5625f * value * value + 0.984375f) + start;
-	}
-	public static float easeInBounce(float start, float end, float value) { return (end - start) - easeOutBounce(0f, end - start, 1f - value) + start; }
-	public static float easeInOutBounce(float start, float end, float value) {
-		float c = end - start;
-		if (value < 0.5f) return easeInBounce(0f, c, value * 2f) * 0.5f + start;
-		return easeOutBounce(0f, c, value * 2f - 1f) * 0.5f + c * 0.5f + start;
-	}
-
-	public static float easeInBack(float start, float end, float value) {
-		float s = 1.70158f;
-		return (end - start) * value * value * ((s + 1f) * value - s) + start;
-	}
-	public static float easeOutBack(float start, float end, float value) {
-		float s = 1.70158f;
-		value--;
-		return (end - start) * (value * value * ((s + 1f) * value + s) + 1f) + start;
 	}
 	public static float easeInOutBack(float start, float end, float value) {
 		float s = 1.70158f * 1.525f;
@@ -214,23 +139,9 @@ public class iTween : MonoBehaviour {
 		return (end - start) / 2f * (value * value * ((s + 1f) * value + s) + 2f) + start;
 	}
 
-	// Elastic curves swing with period p and the full change as amplitude.
-	public static float easeInElastic(float start, float end, float value) {
-		if (value == 0f || value == 1f) return value == 0f ? start : end;
-		float p = 0.3f;
-		value--;
-		return -((end - start) * MathF.Pow(2f, 10f * value) * MathF.Sin((value - p / 4f) * 2f * MathF.PI / p)) + start;
-	}
 	public static float easeOutElastic(float start, float end, float value) {
 		if (value == 0f || value == 1f) return value == 0f ? start : end;
 		float p = 0.3f;
 		return (end - start) * MathF.Pow(2f, -10f * value) * MathF.Sin((value - p / 4f) * 2f * MathF.PI / p) + end;
-	}
-	public static float easeInOutElastic(float start, float end, float value) {
-		if (value == 0f || value == 1f) return value == 0f ? start : end;
-		float p = 0.45f;
-		value = value * 2f - 1f;
-		if (value < 0f) return -0.5f * (end - start) * MathF.Pow(2f, 10f * value) * MathF.Sin((value - p / 4f) * 2f * MathF.PI / p) + start;
-		return 0.5f * (end - start) * MathF.Pow(2f, -10f * value) * MathF.Sin((value - p / 4f) * 2f * MathF.PI / p) + end;
 	}
 }
