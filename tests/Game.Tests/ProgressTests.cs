@@ -1,5 +1,6 @@
 // Progress jobs: what the player owns survives a restart, a save failing its checksum is wiped for a
 // fresh start, and time loot picked up to its count makes a prize that the next intro claims.
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -63,6 +64,33 @@ public class ProgressTests {
 
 	// What these jobs need beside the host's content: a second character, and a prize that
 	// loot1 hands out after three pick-ups.
+	[Fact]
+	public void TimeLootCountsHoldUntilTheirResetDayComes() {
+		Game game = Harness.Start();
+		BossData boss = game.playerData.GetBoss("boss1");
+		TimeLootDef weekly = new TimeLootDef();
+		weekly.id = "sundays";
+		weekly.resets = TimeLootReset.Sundays;
+		weekly.countNeeded = 3;
+		TimeLootDef daily = new TimeLootDef();
+		daily.id = "daily";
+		daily.resets = TimeLootReset.Daily;
+		daily.countNeeded = 3;
+		// Picked on Tuesday and Wednesday 15 and 16 December 2026.
+		foreach (DateTime day in new DateTime[] { new DateTime(2026, 12, 15, 10, 0, 0), new DateTime(2026, 12, 16, 10, 0, 0) }) {
+			game.today = day;
+			boss.BumpTimeLootCount(day, weekly);
+			boss.BumpTimeLootCount(day, daily);
+		}
+		Assert.Equal(1, boss.GetTimeLootCount(daily));
+		game.today = new DateTime(2026, 12, 19, 23, 0, 0);
+		Assert.Equal(2, boss.GetTimeLootCount(weekly));
+		Assert.Equal(0, boss.GetTimeLootCount(daily));
+		// Sunday the 20th has passed: the week's picks start over.
+		game.today = new DateTime(2026, 12, 21, 1, 0, 0);
+		Assert.Equal(0, boss.GetTimeLootCount(weekly));
+	}
+
 	static void Content(Game game) {
 		AddOnContent content = game._defaultAddOn;
 		Harness.AddCharacter(game, "char2");
