@@ -4,8 +4,10 @@
  * GameSparksUnity (or a test) calls Pump. Device login gives a user id (the same device, the same id);
  * a user name and password set through ChangeUserDetailsRequest log in with AuthenticationRequest;
  * the UberScore and BossScore events keep each player's best score per board; the GetScores event
- * answers from them in rank order; the Profile event answers from the stored user details. Every other
- * request succeeds with empty data.
+ * answers from them in rank order; the Profile event answers from the stored user details. The Follow
+ * event adds or removes FollowId from the ids the player follows and answers both players' profiles;
+ * ListGameFriendsRequest answers the profiles of the players followed. Each profile carries its
+ * following and followers1 counts. Every other request succeeds with empty data.
  */
 using System;
 using System.Collections.Generic;
@@ -17,6 +19,7 @@ public static class GSServer {
 	public class Player {
 		public string id, deviceId, userName, password, displayName;
 		public object scriptData;
+		public List<string> follows = new List<string>();
 	}
 
 	/// <summary>Players by id.</summary>
@@ -124,6 +127,19 @@ public static class GSServer {
 			}
 		} else if (key == "GetScores") {
 			sd["scores"] = Scores(q);
+		} else if (key == "Follow") {
+			string other = V(q, "FollowId") as string;
+			if (!players.ContainsKey(other ?? "")) {
+				return Error("FollowId", "NOT_FOUND");
+			}
+			players[userId].follows.Remove(other);
+			if (Convert.ToInt32(V(q, "Unfollow")) == 0) {
+				players[userId].follows.Add(other);
+			}
+			sd["profile"] = Profile(userId);
+			sd["other"] = Profile(other);
+		} else if (cls == ".ListGameFriendsRequest") {
+			a["friends"] = players[userId].follows.ConvertAll<object>(Profile);
 		} else if (key == "Profile") {
 			sd["profile"] = Profile(V(q, "ProfileId") as string);
 			if (sd["profile"] == null) {
@@ -144,7 +160,15 @@ public static class GSServer {
 		Dictionary<string, object> r = new Dictionary<string, object>();
 		r["id"] = p.id;
 		r["displayName"] = p.displayName;
-		r["scriptData"] = p.scriptData;
+		Dictionary<string, object> sd = p.scriptData == null ? new Dictionary<string, object>()
+			: new Dictionary<string, object>((Dictionary<string, object>)p.scriptData);
+		sd["following"] = p.follows.Count;
+		int followers = 0;
+		foreach (Player x in players.Values) {
+			followers += x.follows.Contains(id) ? 1 : 0;
+		}
+		sd["followers1"] = followers;
+		r["scriptData"] = sd;
 		return r;
 	}
 

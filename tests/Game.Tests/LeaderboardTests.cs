@@ -1,12 +1,13 @@
 // Leaderboards: two players' scores, posted by the game at the end of a run, come back from the
-// server in rank order on the uber and boss boards, and a row's profile loads.
+// server in rank order on the uber and boss boards, a row's profile loads, and following that player
+// makes a friend on the friends board until it is undone.
 using UnityEngine;
 using Xunit;
 
 public class LeaderboardTests {
 
 	[Fact]
-	public void TwoPlayersScoresComeBackInRankOrderAndARowsProfileLoads() {
+	public void TwoPlayersScoresComeBackInRankOrderAndARowsPlayerIsFollowed() {
 		Game game = Harness.Start();
 		Harness.Press("_comic[0]");
 		string first = game.platform.backend.PlayerProfile.id;
@@ -30,7 +31,19 @@ public class LeaderboardTests {
 		// The first player's row, named by its score.
 		Harness.Press(game.leaderBoards.uberScores[1].score.ToString());
 		Assert.Equal(GameState.PROFILE, game.state);
-		Assert.True(GUIRecorder.FindButton("PROFILE.Follow") >= 0);
+
+		Harness.Press("PROFILE.Follow");
+		Assert.Equal(GameState.HIGHSCORE, game.state);
+		Assert.True(game.platform.backend.IsFriend(first));
+		Assert.Equal(first, Assert.Single(game.leaderBoards.friendScores).playerid);
+		Harness.Press(game.leaderBoards.uberScores[0].score.ToString());
+		Assert.True(Harness.Shown("Following 1, 0 followers."));
+		Harness.Press("_profileExit");
+		Harness.Press(game.leaderBoards.uberScores[1].score.ToString());
+		Assert.True(Harness.Shown("Following 0, 1 followers."));
+		Harness.Press("PROFILE.Unfollow");
+		Assert.False(game.platform.backend.IsFriend(first));
+		Assert.Empty(game.leaderBoards.friendScores);
 	}
 
 	// A run on the first boss that scores that many knockouts and ends.
