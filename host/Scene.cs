@@ -26,6 +26,13 @@ public static class Scene {
 		}
 		game._defaultAddOn = gameObj.AddComponent<AddOnContent>();
 		BuildContent(game._defaultAddOn);
+		// The tasks: a limit of 2 and a reward of 100 coins a level.
+		game._tasks = new TaskDef[8];
+		for (int i = 0; i < game._tasks.Length; i++) {
+			game._tasks[i] = new TaskDef();
+			game._tasks[i].baseLimit = 2;
+			game._tasks[i].baseReward = 100;
+		}
 
 		GameObject runner = new GameObject("Runner");
 		GameObject playerObj = new GameObject("Player");
@@ -52,6 +59,13 @@ public static class Scene {
 		// The shop's character camera.
 		player._texCam = new GameObject("TextureCam").AddComponent<TextureCam>();
 
+		// The supply drone launcher; its default drone is also the drone kit's.
+		GameObject launcher = new GameObject("DroneLauncher");
+		launcher.transform.parent = runner.transform;
+		launcher.SetActive(false);
+		launcher.AddComponent<SupplyDroneLauncher>()._defaultDrone = Drone();
+		game._defaultAddOn.kits[2].prefab = launcher.GetComponent<SupplyDroneLauncher>()._defaultDrone.gameObject;
+
 		GameObject road = new GameObject("Road");
 		road.transform.parent = runner.transform;
 		road.SetActive(false);
@@ -76,6 +90,7 @@ public static class Scene {
 
 		gameObj.SetActive(true);
 		playerObj.SetActive(true);
+		launcher.SetActive(true);
 		road.SetActive(true);
 		return game;
 	}
@@ -104,6 +119,10 @@ public static class Scene {
 		// cannon too) and the water it brings.
 		content.kits[0].prefab = WaterGun();
 		content.kits[0].initValue = 20;
+		// The health a heal restores at once, and the balloons the drone kit's drone brings.
+		content.kits[1].initValue = 50;
+		content.kits[1].autoDeactivate = true;
+		content.kits[2].initValue = 10;
 		TimeLootDef loot = new TimeLootDef();
 		loot.id = "loot1";
 		content.timeLoot = new TimeLootDef[] { loot };
@@ -139,6 +158,24 @@ public static class Scene {
 		cannon._drop = drop.AddComponent<Drop>();
 		cannon._dropDamage = 1;
 		return gun;
+	}
+
+	// A drone (a blank placeholder with its animation) carrying balloons on its supplies attachment point.
+	static SupplyDrone Drone() {
+		GameObject go = GameObject.CreatePrefab("Drone");
+		go.AddComponent<Animation>();
+		SupplyDrone drone = go.AddComponent<SupplyDrone>();
+		drone._suppliesAttachmentPt = GameObject.CreatePrefab("SuppliesAttachmentPt").transform;
+		drone._suppliesAttachmentPt.parent = go.transform;
+		drone._lootPrefab = NewLoot(GameObject.CreatePrefab("Supplies"));
+		return drone;
+	}
+
+	// Loot: a trigger with a blank placeholder mesh.
+	public static Loot NewLoot(GameObject go) {
+		go.AddComponent<SphereCollider>().isTrigger = true;
+		go.AddComponent<MeshRenderer>();
+		return go.AddComponent<Loot>();
 	}
 
 	public static KitDef Kit(string id, KitType type, KitCat category) {

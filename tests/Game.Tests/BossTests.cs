@@ -36,7 +36,7 @@ public class BossTests {
 		Assert.Equal(GameState.RUNNING, game.state);
 
 		for (int i = 0; i < 6; i++) {
-			Loot crown = Harness.NewLoot(new GameObject("Crown"));
+			Loot crown = Scene.NewLoot(new GameObject("Crown"));
 			crown._crownIndex = i;
 			Harness.Pick(game, crown);
 		}

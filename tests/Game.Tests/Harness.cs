@@ -61,13 +61,6 @@ public static class Harness {
 		return added;
 	}
 
-	// Loot on that object: a trigger the player can touch.
-	public static Loot NewLoot(GameObject go) {
-		go.AddComponent<SphereCollider>().isTrigger = true;
-		go.AddComponent<MeshRenderer>();
-		return go.AddComponent<Loot>();
-	}
-
 	// The player touches the loot a frame after it appeared: the trigger message, as Unity sends it.
 	public static void Pick(Game game, Loot loot) {
 		Run(0.1f);

@@ -44,7 +44,7 @@ public class ProgressTests {
 		Game game = Harness.StartRun(Content);
 		// The road's time loot touched three times.
 		for (int i = 0; i < 3; i++) {
-			Loot loot = Harness.NewLoot(new GameObject("TimeLoot"));
+			Loot loot = Scene.NewLoot(new GameObject("TimeLoot"));
 			loot._timeLootId = "loot1";
 			Harness.Pick(game, loot);
 		}

@@ -63,14 +63,11 @@ public class SoakTests {
 		int credits = game.playerData.credits, keys = game.playerData.keys;
 		Input.Press(KeyCode.Space);
 		Harness.Run(0.5f);
-		HurtPlayer hurt = new GameObject("Hurt").AddComponent<HurtPlayer>();
-		hurt.gameObject.AddComponent<BoxCollider>();
-		hurt._damage = 30;
-		game.player.SendMessage("OnTriggerEnter", hurt.collider);
+		Hurt(game, 30);
 		Assert.Equal(4, game.player.balloons);
 		Assert.Equal(70, session.hp);
 
-		Loot loot = Harness.NewLoot(new GameObject("Loot"));
+		Loot loot = Scene.NewLoot(new GameObject("Loot"));
 		loot._credits = 2;
 		loot._balloons = 3;
 		loot._waterRefill = 20;
@@ -92,7 +89,7 @@ public class SoakTests {
 	public void OnceTheBossesCoinsForTheDayArePickedNoCoinComesTillTheNextDay() {
 		Game game = Harness.StartRun();
 		game.currentBoss.coinsAvailable = 3;
-		Loot coin = Harness.NewLoot(new GameObject("Coin"));
+		Loot coin = Scene.NewLoot(new GameObject("Coin"));
 		coin._credits = 3;
 		Harness.Pick(game, coin);
 		Assert.Equal(0, game.currentBoss.coinsAvailable);
@@ -100,7 +97,7 @@ public class SoakTests {
 		// A coin an enemy drops now is not spawned.
 		SpawnSet drops = new SpawnSet();
 		drops.spawns = new SpawnChance[] { new SpawnChance() };
-		drops.spawns[0].prefab = Harness.NewLoot(GameObject.CreatePrefab("Coin")).gameObject;
+		drops.spawns[0].prefab = Scene.NewLoot(GameObject.CreatePrefab("Coin")).gameObject;
 		drops.spawns[0].prefab.GetComponent<Loot>()._credits = 1;
 		Transform dropped = drops.spawn(game.player.transform, null, 3, 10, drops.spawns[0]);
 		Harness.Run(0.1f);
@@ -125,7 +122,7 @@ public class SoakTests {
 		Assert.Equal(4, game.playerData.GetGearStock("kit_gun1"));
 		Assert.Same(active, game.offenceKitDeactivator);
 
-		Loot reload = Harness.NewLoot(new GameObject("Reload"));
+		Loot reload = Scene.NewLoot(new GameObject("Reload"));
 		reload._kitId = "kit_gun1";
 		Harness.Run(0.1f);
 		int water = session.water;
@@ -141,16 +138,31 @@ public class SoakTests {
 	}
 
 	[Fact]
-	public void TheSupplyDroneBringsBalloonsWhenTheyRunOut() {
+	public void AHealAfterAHitRestoresHealthAtOnceAndHealsTheNextHitToo() {
 		Game game = Harness.StartRun();
-		SupplyDroneLauncher launcher = new GameObject("DroneLauncher").AddComponent<SupplyDroneLauncher>();
-		launcher.transform.parent = game.player.transform.parent;
-		GameObject drone = GameObject.CreatePrefab("Drone");
-		drone.AddComponent<Animation>();
-		launcher._defaultDrone = drone.AddComponent<SupplyDrone>();
-		launcher._defaultDrone._suppliesAttachmentPt = GameObject.CreatePrefab("Hook").transform;
-		launcher._defaultDrone._suppliesAttachmentPt.parent = drone.transform;
-		launcher._defaultDrone._lootPrefab = Harness.NewLoot(GameObject.CreatePrefab("Supplies"));
+		GameSession session = Session(game);
+		int stock = game.playerData.GetGearStock("kit_heal1");
+		Harness.Run(game._startImmortality);
+		for (int i = 1; i <= 2; i++) {
+			Hurt(game, 60);
+			float hp = session.hp;
+			PressKit(KitCat.DEFENCE);
+			Assert.Equal(hp + (int)game.GetKit("kit_heal1").initValue, session.hp);
+			Assert.Null(game.activatedDefenceKit);
+			Assert.Equal(stock - i, game.playerData.GetGearStock("kit_heal1"));
+		}
+	}
+
+	[Fact]
+	public void TheDroneKitAndRunningOutOfBalloonsBringSupplyDrones() {
+		Game game = Harness.StartRun();
+		KitDef kit = game.GetKit("kit_bloon1");
+		PressKit(KitCat.DRONE);
+		SupplyDrone sent = Object.FindObjectOfType<SupplyDrone>();
+		Assert.Equal((int)kit.initValue, sent._suppliesAttachmentPt.GetComponentInChildren<Loot>()._balloons);
+		sent.SendMessage("OnDone");
+		Harness.Run(0.1f);
+
 		for (int i = game.player.balloons; i > 0; i--) {
 			Input.Press(KeyCode.Space);
 			Harness.Run(0.4f);
@@ -159,7 +171,7 @@ public class SoakTests {
 		Assert.Null(Object.FindObjectOfType<SupplyDrone>());
 
 		Harness.Run(game.droneDelayBase);
-		SupplyDrone sent = Object.FindObjectOfType<SupplyDrone>();
+		sent = Object.FindObjectOfType<SupplyDrone>();
 		Loot supplies = sent._suppliesAttachmentPt.GetComponentInChildren<Loot>();
 		Assert.Equal(game.droneDefaultAmount, supplies._balloons);
 		sent.SendMessage("OnDrop");
@@ -170,6 +182,13 @@ public class SoakTests {
 	// The player's health, water and balloons in this life.
 	static GameSession Session(Game game) {
 		return (GameSession)typeof(PlayerBody).GetField("_session", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.player);
+	}
+
+	static void Hurt(Game game, int damage) {
+		HurtPlayer hurt = new GameObject("Hurt").AddComponent<HurtPlayer>();
+		hurt.gameObject.AddComponent<BoxCollider>();
+		hurt._damage = damage;
+		game.player.SendMessage("OnTriggerEnter", hurt.collider);
 	}
 
 	// The HUD draws a button for each kit slot, in KitCat order after the pause button, named by its stock.

@@ -10,10 +10,6 @@ public class TaskTests {
 		Game game = Harness.Start();
 		Harness.Press("_comic[0]");
 		// The scene's task defs: a limit of 2 and a reward of 100 coins a level.
-		foreach (TaskDef def in game._tasks) {
-			def.baseLimit = 2;
-			def.baseReward = 100;
-		}
 		PlayerData data = game.playerData;
 		Assert.False(data.UpdateTaskProgress(TaskType.Run));
 		Assert.Equal(0, data.unclaimedTasks);
