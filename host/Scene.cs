@@ -63,8 +63,9 @@ public static class Scene {
 		GameObject launcher = new GameObject("DroneLauncher");
 		launcher.transform.parent = runner.transform;
 		launcher.SetActive(false);
-		launcher.AddComponent<SupplyDroneLauncher>()._defaultDrone = Drone();
-		game._defaultAddOn.kits[2].prefab = launcher.GetComponent<SupplyDroneLauncher>()._defaultDrone.gameObject;
+		SupplyDrone drone = Drone();
+		launcher.AddComponent<SupplyDroneLauncher>()._defaultDrone = drone;
+		game._defaultAddOn.kits[2].prefab = drone.gameObject;
 
 		GameObject road = new GameObject("Road");
 		road.transform.parent = runner.transform;
