@@ -1,5 +1,5 @@
 /*
- * Sends game analytics to GameAnalytics. Connect runs once: it turns on error submission, routes
+ * Sends game analytics to GameAnalytics. Connect runs once per connection: it turns on error submission, routes
  * Unity log output to GameAnalytics, queues the generic system info as error items and sets the
  * build label. The event methods build colon-separated design event ids, and successful payments
  * go out as business events.
@@ -16,8 +16,8 @@ public class AnalyticsSupportGA : AnalyticsSupport {
 	
 	public void Connect(PlayerProfile profile)
 	{
-		// Repeated Connect calls return here, so the settings and the log callback are applied
-		// only once.
+		// Repeated Connect calls return here until Disconnect, so the settings and the log callback
+		// are applied only once.
 		if(_initialized)
 			return;
 		_initialized = true;
@@ -89,9 +89,8 @@ public class AnalyticsSupportGA : AnalyticsSupport {
 		// The success branch reads p.id directly, while the failure branches write (noproduct)
 		// when p is null.
 		if(success) {
-			// The amount is sent in cents and the cast truncates, so 1.25 becomes 125 and any
-			// fraction of a cent is dropped.
-			GA.API.Business.NewEvent("appstore:" + paymentMethod + ":" + p.id, p.realCurrency, (int)(100 * p.realPrice));	
+			// The amount is sent in cents, rounded to the nearest cent, so 1.15 becomes 115.
+			GA.API.Business.NewEvent("appstore:" + paymentMethod + ":" + p.id, p.realCurrency, Mathf.RoundToInt(100 * p.realPrice));	
 		} else if(p != null) {
 			GA.API.Design.NewEvent("appstore:failed:" + paymentMethod + ":" + p.id);
 		} else { 
@@ -111,7 +110,8 @@ public class AnalyticsSupportGA : AnalyticsSupport {
 
 	public void Disconnect()
 	{
-		// Removes the log callback that Connect registered.
+		// Removes the log callback that Connect registered, so a later Connect registers it again.
 		Application.RegisterLogCallback(null);
+		_initialized = false;
 	}
 }

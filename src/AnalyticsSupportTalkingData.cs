@@ -56,9 +56,9 @@ public class AnalyticsSupportTalkingData : AnalyticsSupport
 			// A game counts as completed when there was at least one boss kill; zero boss kills
 			// reports a failure with reason "bosswon".
 			if ( totals.bossKills == 0 )
-				TDGAMission.OnFailed(id, "bosswon");
+				TDGAMission.OnFailed("game_start:" + boss.id, "bosswon");
 			else
-				TDGAMission.OnCompleted(id);
+				TDGAMission.OnCompleted("game_start:" + boss.id);
 			// Each total is keyed with the mission id as prefix, for example "game_over:b1:score"
 			// for boss id b1.
 			Dictionary<string, object> data = new Dictionary<string, object>();

@@ -500,7 +500,7 @@ public class BackendSupportGS : BackendSupportNone {
       }
 
       following = profileJSON.GetInt("following");
-      followers = profileJSON.GetInt("followers1");
+      followers = profileJSON.GetInt("followers");
 
       if (uid==null) {
         uid = profileJSON.GetString("id");

@@ -74,11 +74,12 @@ public class BossDef : ISerializationCallbackReceiver
 
 	private float[] InitModifiers(float[] mods)
 	{
-		if (mods == null || mods.Length == 0) {
-			mods = new float[Enum.GetValues(typeof(GameMode)).Length];
-			for (int i=0; i < mods.Length; i++) {
-				mods[i] = 1;
+		if (mods == null || mods.Length < Enum.GetValues(typeof(GameMode)).Length) {
+			var newmods = new float[Enum.GetValues(typeof(GameMode)).Length];
+			for (int i=0; i < newmods.Length; i++) {
+				newmods[i] = (mods != null && i < mods.Length) ? mods[i] : 1;
 			}
+			mods = newmods;
 		}
 		return mods;
 	}

@@ -14,5 +14,5 @@ public enum DataKey : short {
 	HiddenHints, HintId, PlayerId, HiScore, Country, Distance, BossKills, TotalKills, Throws,
 	WaterUsed, CoinsPicked, ContinueCost, ModHeadId, ModTorsoId, ModLegsId, KitDefenceId, KitOffenceId,
 	KitDroneId, SceneID, Unlocked, Played, Killed, CoinsAvailable, CoinsReset, CrownsAwarded,
-	CrownsPicked, HighScores, TimeLoot, PrizeData
+	CrownsPicked, HighScores, TimeLoot, PrizeData, UnreadAchievements
 }

@@ -272,7 +272,7 @@ public class Enemy : PooledObject {
             
         }
 
-        _hitsOverTime -= Time.fixedDeltaTime;
+        _hitsOverTime = Mathf.Max(0, _hitsOverTime - Time.fixedDeltaTime);
     }
 
     // in_state_inactive
@@ -646,10 +646,10 @@ public class Enemy : PooledObject {
     
 
     void ApplyDamage(float pts, DeathMethod method, float stunTime, float threshold) {
-        BossDef bdef = Game.inst.GetBossDef(Game.inst.currentBoss.id);
+        BossDef bdef = Game.inst.currentBoss == null ? null : Game.inst.GetBossDef(Game.inst.currentBoss.id);
         _wpWasHit = true;
 
-        _hits += pts / bdef.enemyHpModifier;
+        _hits += pts / (bdef == null ? 1 : bdef.enemyHpModifier);
         if(_hits > _hp) {
             // Redirect all the death here.
             SetDeath(method, _animDead);

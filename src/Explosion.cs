@@ -48,6 +48,7 @@ public class Explosion : PooledObject {
             if(collider && collider.rigidbody) {
 				Vector3 dif = collider.transform.position-transform.position;
 				float sp = SplashEffect(dif);
+				dif = dif.magnitude == 0 ? new Vector3(0,1,0) : dif / dif.magnitude;
 				collider.rigidbody.AddForceAtPosition(_shockwavePower*sp*dif
 					, transform.position,
 					ForceMode.Impulse);
@@ -107,7 +108,7 @@ public class Explosion : PooledObject {
                 
                 ray.direction = new Vector3(0,-1,0);
                 ray.origin = transform.position;
-                Physics.Raycast(ray, out hit, 10);
+                Physics.Raycast(ray, out hit, Mathf.Infinity);
                 
                 GameObject spObject = (GameObject) Instantiate(_splash);
                 spObject.transform.position = hit.point + new Vector3(.5f, .1f, 0);    

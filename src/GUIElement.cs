@@ -144,8 +144,10 @@ public class GUIElement {
 			clone.hint = new GUIHint(hint);
 		}
 		
-		clone.keys = new KeyCode[keys.Length];
-		keys.CopyTo(clone.keys, 0);
+		if (keys != null) {
+			clone.keys = new KeyCode[keys.Length];
+			keys.CopyTo(clone.keys, 0);
+		}
 		
 		return clone;
 	}
@@ -713,10 +715,10 @@ public class GUIElement {
 						modVec.y -= screenSnap.y;
 					}
 					if (dragVelocity.y < -5f) {
-						modVec.y -= screenSnap.y;
+						modVec.y += screenSnap.y;
 					}
 					if (dragVelocity.y > 5f) {
-						modVec.y += screenSnap.y;
+						modVec.y -= screenSnap.y;
 					}
 				}
 				

@@ -651,6 +651,11 @@ public class Game : MonoBehaviour, ISerializationCallbackReceiver {
             int stock = playerData.GetGearStock(kitId);
 
             if ( stock == 0 ) {
+                if ( kit.category == KitCat.DEFENCE ) {
+                    _activatedDefenceKit = null;
+                } else if ( kit.category == KitCat.OFFENCE ) {
+                    _activatedOffenceKit = null;
+                }
                 return false;
             }
             playerData.SetGearStock(kitId, stock-1);
@@ -716,6 +721,8 @@ public class Game : MonoBehaviour, ISerializationCallbackReceiver {
         // must consume from stock unless modifier is taken off
         if ( !consumeStock || stock > 0 || modId.Length == 0 ) {
             character.SetModifierId( placement, modId );
+        } else {
+            return;
         }
 
         if ( null != currentModId && currentModId.Length > 0 ) {
@@ -795,7 +802,7 @@ public class Game : MonoBehaviour, ISerializationCallbackReceiver {
         List<ModifierDef> list = new List<ModifierDef>();
 
         foreach ( ModifierDef m in GetModifiers(plc) ) {
-            if ( m.characterFilter == null || m.characterFilter.Length == 0 || Array.Find( m.characterFilter, delegate( string filter) { return m.filterExclude ^ filter.Equals(characterId); }) != null ) {
+            if ( m.characterFilter == null || m.characterFilter.Length == 0 || m.filterExclude ^ (Array.IndexOf( m.characterFilter, characterId ) >= 0) ) {
                 list.Add(m);
             }
         }
@@ -993,8 +1000,8 @@ public class Game : MonoBehaviour, ISerializationCallbackReceiver {
                 foreach ( TimeLootDef timeLootDef in timeloot ) {
                     PrizeDef prize = data.ClaimTimeLootPrize( today, timeLootDef );
                     if ( prize != null ) {
-                        int coins = UnityEngine.Random.Range( prize.coinsMin, prize.coinsMax );
-                        int keys = UnityEngine.Random.Range( prize.keysMin, prize.keysMax );
+                        int coins = UnityEngine.Random.Range( prize.coinsMin, prize.coinsMax + 1 );
+                        int keys = UnityEngine.Random.Range( prize.keysMin, prize.keysMax + 1 );
                         if ( coins > 0 ) {
                             coins -= coins % prize.coinsStep;
                         }
@@ -1213,6 +1220,7 @@ public class Game : MonoBehaviour, ISerializationCallbackReceiver {
         DebugOnly.Format( "Scaled to {0}x{1} pixels in a {2}x{3} texture", w, h, tex.width, tex.height );
         byte[] capture = tex.EncodeToJPG();
         DebugOnly.Format( "Encoded texture to {0} bytes", capture.Length );
+        Destroy( tex );
 
         captureComplete( capture );
     }

@@ -24,6 +24,7 @@ public class LeaderBoards : MonoBehaviour
 	List<HighScore> _weeklyScores = new List<HighScore>();
 
 	List<HighScore> _friendScores = new List<HighScore>();
+	AchievementDetectedEvent _onAchievementDetected;
 
 	public List<HighScore> uberScores
 	{
@@ -95,7 +96,7 @@ public class LeaderBoards : MonoBehaviour
 
 	public void OnEnable()
 	{
-		Game.inst.onAchievementDetected += delegate (AchievementType type, string bossId, float value)
+		Game.inst.onAchievementDetected += _onAchievementDetected = delegate (AchievementType type, string bossId, float value)
 		{
 			try
 			{
@@ -136,6 +137,11 @@ public class LeaderBoards : MonoBehaviour
 				DebugOnly.Format("Failed to report achievement {0}",e);
 			}
 		};
+	}
+
+	public void OnDisable()
+	{
+		Game.inst.onAchievementDetected -= _onAchievementDetected;
 	}
 
 	public List<HighScore> MergeScores(List<HighScore> old, List<HighScore> scores)

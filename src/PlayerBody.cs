@@ -12,7 +12,7 @@ public class PlayerBody : MonoBehaviour
     public int balloons { get { return _session.balloons; } set { _session.balloons = value; _hudBalloons.Format(_session.balloons); } }
     public float score
     {
-        get { return (int)_totals.score; }
+        get { return _totals.score; }
         set { if ( Game.inst.state == GameState.RUNNING ) { _totals.score = value; } }
     }
     public int credits { get { return _totals.pickedCoins; } }
@@ -334,6 +334,28 @@ public class PlayerBody : MonoBehaviour
 
     List<PopScore> _popQueue = new List<PopScore>();
 
+    // the game event handlers, removed when disabled
+    VoidEvent _onLoadComplete;
+    VoidEvent _onRelaunch;
+    BossCrownsCollectedEvent _onShowCrownsCollected;
+    CutSceneEvent _onShowCutScene;
+    BossHighScoreEvent _onShowBossHighScore;
+    StartEvent _onGameStarted;
+    VoidEvent _onPlayerDied;
+    CreditEvent _onCredits;
+    VoidEvent _onBalloonMissed;
+    AchievementRewardedEvent _onAchievementAwarded;
+    ScoreEvent _onScore;
+    HealthEvent _onHealthBonus;
+    BalloonEvent _onBalloonsPickup;
+    WaterRefillEvent _onWaterRefilled;
+    KitActivatedEvent _onKitActivated;
+    KitActivatedEvent _onKitDeactivated;
+    CrownPickedEvent _onCrownPicked;
+    BossModeEvent _onBossMode;
+    EnemyDiedEvent _onEnemyDied;
+    OnIAPResult _onIAPResult;
+
     // boss articles
     Texture _texUnlockBossBack;
     Enemy _boss;
@@ -482,7 +504,7 @@ public class PlayerBody : MonoBehaviour
         _rigidbody = GetComponent<Rigidbody>();
         _hudPopText.Format( string.Empty );
 
-        Game.inst.onLoadComplete += delegate()
+        Game.inst.onLoadComplete += _onLoadComplete = delegate()
         {
             int count = Game.inst.bosses.Length;
             _bossListItems = new GUIElement[count][];
@@ -512,7 +534,7 @@ public class PlayerBody : MonoBehaviour
             RebuildCharacter();
         };
 
-        Game.inst.onRelaunch += delegate()
+        Game.inst.onRelaunch += _onRelaunch = delegate()
         {
             if ( _totals.pickedCoins > 0 )
             {
@@ -525,7 +547,7 @@ public class PlayerBody : MonoBehaviour
             SetRendererEnabled( true );
         };
 
-        Game.inst.onShowCrownsCollected += delegate( BossDef bossdef, BossData bossdata, Purchasable unlocked )
+        Game.inst.onShowCrownsCollected += _onShowCrownsCollected = delegate( BossDef bossdef, BossData bossdata, Purchasable unlocked )
         {
             SpawnCelebration( bossdef.celebrationPrefab, GameState.CROWNSCOLLECTED );
             _bossCrownsDeco[0].texture = bossdef.icon;
@@ -534,7 +556,7 @@ public class PlayerBody : MonoBehaviour
             _bossCrownsDeco[3].texture = unlocked.icon;
         };
 
-        Game.inst.onShowCutScene += delegate( TimeLootDef tld, PrizeDef prize, int coins, int keys )
+        Game.inst.onShowCutScene += _onShowCutScene = delegate( TimeLootDef tld, PrizeDef prize, int coins, int keys )
         {
             SpawnCelebration( prize.celebrationPrefab, GameState.CUTSCENE );
             _prizeDeco[0].Format( tld.title );
@@ -557,7 +579,7 @@ public class PlayerBody : MonoBehaviour
             }
         };
 
-        Game.inst.onShowBossHighScore += delegate( BossDef boss, int score )
+        Game.inst.onShowBossHighScore += _onShowBossHighScore = delegate( BossDef boss, int score )
         {
             SpawnCelebration( boss.celebrationPrefab, GameState.BOSSHIGHSCORE );
             _bossScoreDeco[0].texture = boss.icon;
@@ -566,7 +588,7 @@ public class PlayerBody : MonoBehaviour
             _bossScoreDeco[3].Format( _guiScore );
         };
 
-        Game.inst.onGameStarted += delegate( StartMode startMode, Vector3 startPt )
+        Game.inst.onGameStarted += _onGameStarted = delegate( StartMode startMode, Vector3 startPt )
         {
             if ( startMode == StartMode.Restart )
             {
@@ -584,7 +606,7 @@ public class PlayerBody : MonoBehaviour
             SetRendererEnabled( true );
         };
 
-        Game.inst.onPlayerDied += delegate()
+        Game.inst.onPlayerDied += _onPlayerDied = delegate()
         {
             if ( _boss != null )
             {
@@ -597,7 +619,7 @@ public class PlayerBody : MonoBehaviour
             Game.inst.RegisterUberScore();
         };
 
-        Game.inst.onCredits += delegate( int credits )
+        Game.inst.onCredits += _onCredits = delegate( int credits )
         {
             _creditTimer = creditPitchResetTime;
             _totals.pickedCoins += Game.inst.playerData.coinMultiplier * credits;
@@ -624,20 +646,20 @@ public class PlayerBody : MonoBehaviour
             }
         };
 
-        Game.inst.onBalloonMissed += delegate()
+        Game.inst.onBalloonMissed += _onBalloonMissed = delegate()
         {
             CheckAchievements();
             _session.consecutiveKills = 0;
         };
 
-        Game.inst.onAchievementAwarded += delegate( Achievement achievement )
+        Game.inst.onAchievementAwarded += _onAchievementAwarded = delegate( Achievement achievement )
         {
             AchievementDef def = Game.inst.leaderBoards._achievementSetup[(int)achievement.type];
             Game.inst.analytics.NewEvent( "achievement:" + achievement.type + ":" + achievement.level, 0 );
             QueuePop( Vector3.zero, Localization.Format( "ACHIEVEMENT." + achievement.type + "_Level_{0}", achievement.level ), new Texture[] { def.texIcon }, 0, 1, _sndfxAchievement );
         };
 
-        Game.inst.onScore += delegate( ScoreType scoreType, float scoreModifier, Vector3 pt )
+        Game.inst.onScore += _onScore = delegate( ScoreType scoreType, float scoreModifier, Vector3 pt )
         {
             switch ( scoreType )
             {
@@ -685,7 +707,7 @@ public class PlayerBody : MonoBehaviour
             CheckAchievements();
         };
 
-        Game.inst.onHealthBonus += delegate( int health )
+        Game.inst.onHealthBonus += _onHealthBonus = delegate( int health )
         {
             _session.hp += health;
             if ( _session.hp > Game.inst.playerData.character.maxHealth )
@@ -694,7 +716,7 @@ public class PlayerBody : MonoBehaviour
             }
         };
 
-        Game.inst.onBalloonsPickup += delegate( int balloondelta )
+        Game.inst.onBalloonsPickup += _onBalloonsPickup = delegate( int balloondelta )
         {
             if ( balloondelta < 0 )
             {
@@ -713,7 +735,7 @@ public class PlayerBody : MonoBehaviour
             }
         };
 
-        Game.inst.onWaterRefilled += delegate( int water )
+        Game.inst.onWaterRefilled += _onWaterRefilled = delegate( int water )
         {
             _session.water += water;
             if ( _session.water > Game.inst.playerData.character.maxWater )
@@ -722,22 +744,22 @@ public class PlayerBody : MonoBehaviour
             }
         };
 
-        Game.inst.onKitActivated += delegate( KitDef kit )
+        Game.inst.onKitActivated += _onKitActivated = delegate( KitDef kit )
         {
             ShowHUDGun();
         };
 
-        Game.inst.onKitDeactivated += delegate( KitDef kit )
+        Game.inst.onKitDeactivated += _onKitDeactivated = delegate( KitDef kit )
         {
             ShowHUDGun();
         };
 
-        Game.inst.onCrownPicked += delegate( int crownIndex )
+        Game.inst.onCrownPicked += _onCrownPicked = delegate( int crownIndex )
         {
             QueuePop( Vector3.zero, Localization.Format( "SCORE.Found_Key_#{0}", crownIndex + 1 ), 0, 0.75f );
         };
 
-        Game.inst.onBossMode += delegate( Enemy bossman )
+        Game.inst.onBossMode += _onBossMode = delegate( Enemy bossman )
         {
             if ( bossman == null )
             {
@@ -747,7 +769,7 @@ public class PlayerBody : MonoBehaviour
             ShowHUDBoss( bossman );
         };
 
-        Game.inst.onEnemyDied += delegate( Enemy enemy, DeathMethod method )
+        Game.inst.onEnemyDied += _onEnemyDied = delegate( Enemy enemy, DeathMethod method )
         {
             _totals.killedEnemies ++;
             if ( Time.time - _lastEnemyDeath < Game.inst._scoreStreakTime )
@@ -787,7 +809,7 @@ public class PlayerBody : MonoBehaviour
             UpdateTaskProgress( enemy._taskType );
         };
 
-        Game.inst.onIAPResult += delegate( string error, IAPDef p )
+        Game.inst.onIAPResult += _onIAPResult = delegate( string error, IAPDef p )
         {
             if ( error == null )
             {
@@ -828,6 +850,29 @@ public class PlayerBody : MonoBehaviour
     {
         GetComponent<DragRecognizer>().OnGesture -= OnDrag;
         FingerGestures.OnFingerEvent -= HandleOnFingerEvent;
+        if ( Application.isPlaying )
+        {
+            Game.inst.onLoadComplete -= _onLoadComplete;
+            Game.inst.onRelaunch -= _onRelaunch;
+            Game.inst.onShowCrownsCollected -= _onShowCrownsCollected;
+            Game.inst.onShowCutScene -= _onShowCutScene;
+            Game.inst.onShowBossHighScore -= _onShowBossHighScore;
+            Game.inst.onGameStarted -= _onGameStarted;
+            Game.inst.onPlayerDied -= _onPlayerDied;
+            Game.inst.onCredits -= _onCredits;
+            Game.inst.onBalloonMissed -= _onBalloonMissed;
+            Game.inst.onAchievementAwarded -= _onAchievementAwarded;
+            Game.inst.onScore -= _onScore;
+            Game.inst.onHealthBonus -= _onHealthBonus;
+            Game.inst.onBalloonsPickup -= _onBalloonsPickup;
+            Game.inst.onWaterRefilled -= _onWaterRefilled;
+            Game.inst.onKitActivated -= _onKitActivated;
+            Game.inst.onKitDeactivated -= _onKitDeactivated;
+            Game.inst.onCrownPicked -= _onCrownPicked;
+            Game.inst.onBossMode -= _onBossMode;
+            Game.inst.onEnemyDied -= _onEnemyDied;
+            Game.inst.onIAPResult -= _onIAPResult;
+        }
     }
 
     public void Start()
@@ -901,9 +946,9 @@ public class PlayerBody : MonoBehaviour
                     Game.inst.sendDroneRequest( null );
                     _session.supplyCount ++;
                 }
-                if ( (int)(4 * Time.time) % 2 == 0 )
+                // the warning sounds as the blink turns on; OnGUI draws the blink and the countdown
+                if ( (int)(4 * Time.time) % 2 == 0 && (int)(4 * (Time.time - Time.deltaTime)) % 2 != 0 )
                 {
-                    _hudNoBalloons.Draw();
                     _audioSourceOther.clip = _hudWarningAudio;
                     _audioSourceOther.Play();
                 }
@@ -911,7 +956,6 @@ public class PlayerBody : MonoBehaviour
                 {
                     _hudIncoming.Format( seconds );
                 }
-                _hudIncoming.Draw();
             }
             _distanceCountTimer -= Time.deltaTime;
             if ( _distanceCountTimer < 0 )

@@ -43,6 +43,11 @@ public class PlayerController : MonoBehaviour {
     private float _surfStart = 0.0f;
     private bool _surfing = false;
     private float _bossX = 0.0f;
+    private VoidEvent _onRelaunch;
+    private StartEvent _onGameStarted;
+    private KitActivatedEvent _onKitActivated;
+    private BossModeEvent _onBossMode;
+    private VoidEvent _onContinueAfterBoss;
 
     //autorun animations
     public string _idleAnimation = "Character_IdleStand";
@@ -79,11 +84,11 @@ public class PlayerController : MonoBehaviour {
     //initialize game and event listeners
     private void OnEnable()
     {
-        Game.inst.onRelaunch += delegate()
+        Game.inst.onRelaunch += _onRelaunch = delegate()
         {
             this.ResetPlayerPosition();
         };
-        Game.inst.onGameStarted += delegate(StartMode startMode, Vector3 startpt)
+        Game.inst.onGameStarted += _onGameStarted = delegate(StartMode startMode, Vector3 startpt)
         {
             //if a game is started increase the controller position if we are coming from autosave
             if (startMode == StartMode.Continue)
@@ -100,7 +105,7 @@ public class PlayerController : MonoBehaviour {
             }
             this._dragPt.x = (float)(Screen.width / 2);
         };
-        Game.inst.onKitActivated += delegate(KitDef kit)
+        Game.inst.onKitActivated += _onKitActivated = delegate(KitDef kit)
         {
             //if this is not a drone kit (although technically spawned by the drone!) then instantiate kit prefab and perform activation
             if (kit.category != KitCat.DRONE && kit.prefab)
@@ -133,12 +138,12 @@ public class PlayerController : MonoBehaviour {
                     break;
             }
         };
-        Game.inst.onBossMode += delegate(Enemy bossman)
+        Game.inst.onBossMode += _onBossMode = delegate(Enemy bossman)
         {
             if (bossman != null)
                 this._bossX = bossman.transform.position.x - 6.0f;
         };
-        Game.inst.onContinueAfterBoss += delegate
+        Game.inst.onContinueAfterBoss += _onContinueAfterBoss = delegate
         {
             this._bossX = 0.0f;
         };
@@ -151,6 +156,7 @@ public class PlayerController : MonoBehaviour {
     {
         this.transform.localPosition = new Vector3(0.0f, Game.inst.playerStart.y, Game.inst.playerStart.z);
         this._player.transform.localPosition = this.transform.localPosition;
+        this._dragTarget.z = this.transform.position.z;
         this._dragPt.x = (float)(Screen.width / 2);
         Game.inst.runningSpeed = 0.0f;
         this._bossX = 0.0f;
@@ -171,6 +177,11 @@ public class PlayerController : MonoBehaviour {
     //remove event handlers
     private void OnDisable()
     {
+        Game.inst.onRelaunch -= _onRelaunch;
+        Game.inst.onGameStarted -= _onGameStarted;
+        Game.inst.onKitActivated -= _onKitActivated;
+        Game.inst.onBossMode -= _onBossMode;
+        Game.inst.onContinueAfterBoss -= _onContinueAfterBoss;
         this.GetComponent<DragRecognizer>().OnGesture -= new GestureRecognizer<DragGesture>.GestureEventHandler(this.OnDrag);
         this.GetComponent<FingerDownDetector>().OnFingerDown -= new FingerEventDetector<FingerDownEvent>.FingerEventHandler(this.OnFingerDown);
     }
@@ -199,7 +210,7 @@ public class PlayerController : MonoBehaviour {
                     this.SetDragPt(new Vector2(this._dragPt.x + this._keyboardSensitivity * (float)Screen.width, (float)(Screen.height / 10)));
                 if (Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.S) || Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.RightControl))
                     this.FireBalloon();
-                if (Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKey(KeyCode.W))
+                if (Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W))
                     this.Jump();
                 break;
             case ControlScheme.BUTTONS:

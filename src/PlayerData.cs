@@ -101,6 +101,7 @@ public class PlayerData
 		
 		_pushToken = dr.GetString(DataKey.PushToken, null);
 		_pushRegistration = dr.GetString(DataKey.PushRegistration, null);
+		_unreadAchievements = dr.GetInt(DataKey.UnreadAchievements, 0);
 
 		_activeCharacterRef = null;
 		_activeCharacterId = null;
@@ -124,6 +125,7 @@ public class PlayerData
 		
 		_activeCharacterId = dr.GetString(DataKey.ActiveCharacter, character.id);
 
+		_bossList = new Dictionary<string, BossData>();
 		int bossNum = dr.GetInt (DataKey.Bosses, 0);
 		for (int x=0; x < bossNum; x++) {
 			BossData loadedBoss = new BossData(dr);
@@ -156,6 +158,7 @@ public class PlayerData
 			_tasks[it] = new TaskState(dr);
 		}
 		
+		_scheduledNotifDays.Clear();
 		int notifDays = dr.GetInt(DataKey.ScheduledNotificationDays, 0);
 		for (int idx=0; idx<notifDays; idx++)
 		{
@@ -163,6 +166,7 @@ public class PlayerData
 			_scheduledNotifDays.Add(day);
 		}
 
+		_hiddenHints.Clear();
 		int numHiddenHints = dr.GetInt(DataKey.HiddenHints, 0);
 		for (int idx=0; idx<numHiddenHints; idx++)
 		{
@@ -255,6 +259,7 @@ public class PlayerData
 		
 		dw.SetString(DataKey.PushToken, _pushToken);
 		dw.SetString(DataKey.PushRegistration, _pushRegistration);
+		dw.SetInt(DataKey.UnreadAchievements, _unreadAchievements);
 
 		dw.SetInt (DataKey.UnlockedCharacters, _unlockedCharacters.Count);
 		foreach (var chr in _unlockedCharacters.Values)
@@ -679,7 +684,7 @@ _scheduledNotifDays.RemoveWhere((long day) => day < today);
 						break;
 
 					case ControlScheme.KEYBOARD:
-						if (SystemInfo.deviceType == DeviceType.Desktop)
+						if (SystemInfo.deviceType != DeviceType.Handheld)
 						{
 							ok = true;
 						}

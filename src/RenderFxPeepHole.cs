@@ -25,11 +25,12 @@ public class RenderFxPeepHole : MonoBehaviour
 	GameState _lastState;
 	bool _anyKeyWasDown = false;
 	float _stateChangeDelay = 0;
+	FingerEventDetector<FingerEvent>.FingerEventHandler _onFingerEvent;
 
 	public void Start()
 	{
 		textStyle.fontSize = (int)(Screen.width * fontRelSize);
-		FingerGestures.OnFingerEvent += (eventData) => {
+		FingerGestures.OnFingerEvent += _onFingerEvent = (eventData) => {
 			bool tapped = eventData.Finger.IsDown && !eventData.Finger.WasDown;
 			Vector2 position = new Vector2(eventData.Finger.Position.x, Screen.height - eventData.Finger.Position.y);
 			HandleTap(position, tapped);
@@ -38,6 +39,11 @@ public class RenderFxPeepHole : MonoBehaviour
 		_hintIdx = -1;
 		_fade = 1.0f / 0.7f;
 		_appearDelay = _fade + Game.inst.playerData.HintPauseDelay(Game.inst.state);
+	}
+	
+	public void OnDestroy()
+	{
+		FingerGestures.OnFingerEvent -= _onFingerEvent;
 	}
 	
 	void HandleTap(Vector2 p, bool tapped)
@@ -350,6 +356,11 @@ public class RenderFxPeepHole : MonoBehaviour
 		}
 		
 		GL.PopMatrix();
+	}
+	
+	public void OnGUI()
+	{
+		if (_fade <= 0) return;
 		
 		// fade guitext based on same rules
 		

@@ -180,6 +180,7 @@ public class SocialConnect360 : SocialConnect {
 			string imagepath = null;
 			if (screenshot != null) {
 				imagepath = Application.persistentDataPath + "/screenshot.jpg";
+				System.IO.File.WriteAllBytes(imagepath, screenshot);
 				DebugOnly.Format("Saved screenshot to {0}",  imagepath);
 			}
 			

@@ -87,6 +87,10 @@ public class SocialConnectFB : SocialConnect {
 
 	public void SendInvite ( Texture2D icon, SocialConnectShareEvent onDone ) {
 		FBLoginAndCall ((success) => {
+			if (!success) {
+				onDone (SocialConnectShare.Cancelled);
+				return;
+			}
 			FB.AppRequest(Localization.Format("INVITE.Body"), null, null, null, null, null, string.Empty, Localization.Format("INVITE.Title"), (FBResult result) => {
 				DebugOnly.Log("FB AppRequest result: " + result.Error + " / " + result.Text);
 				// Counts as success only with no error and a response text that lacks "cancelled".
@@ -97,26 +101,38 @@ public class SocialConnectFB : SocialConnect {
 
 	public void ShareGameLink ( Texture2D icon, SocialConnectShareEvent onDone ) {
 		FBLoginAndCall ((success) => {
+			if (!success) {
+				onDone (SocialConnectShare.Cancelled);
+				return;
+			}
 			FB.Feed(string.Empty, "https://www.facebook.com/pages/Soak/000000000000000", Localization.Format("SHARE.LinkTitle"), Localization.Format("SHARE.GameName"), Localization.Format("SHARE.Body"), FacebookPhoto, string.Empty,string.Empty, string.Empty, string.Empty, null, (FBResult result) => {
-				// The reported outcome comes from the login flag, not from the feed result.
-				onDone (success ? SocialConnectShare.Success : SocialConnectShare.Cancelled);
+				// Counts as success only with no error and a response text that lacks "cancelled", as for invites.
+				onDone (result.Error == null && !result.Text.Contains ("cancelled") ? SocialConnectShare.Success : SocialConnectShare.Cancelled);
 			});
 		});
 	}
 
 	public void ShareHighscore ( Texture2D icon, GameTotals totals, SocialConnectShareEvent onDone ) {
 		FBLoginAndCall ((success) => {
+			if (!success) {
+				onDone (SocialConnectShare.Cancelled);
+				return;
+			}
 			// The score text is the story description, and the caption is empty.
 			FB.Feed(string.Empty, "https://www.facebook.com/pages/Soak/000000000000000", Localization.Format("SHARE.LinkTitle"), string.Empty, totals.GetAsShareText(), FacebookPhoto, string.Empty,string.Empty, string.Empty, string.Empty, null, (FBResult result) => {
-				onDone (success ? SocialConnectShare.Success : SocialConnectShare.Cancelled);
+				onDone (result.Error == null && !result.Text.Contains ("cancelled") ? SocialConnectShare.Success : SocialConnectShare.Cancelled);
 			});
 		});
 	}
 
 	public void ShareProfile ( Texture2D icon, byte[] capture, PlayerProfile profile, SocialConnectShareEvent onDone ) {
 		FBLoginAndCall ((success) => {
+			if (!success) {
+				onDone (SocialConnectShare.Cancelled);
+				return;
+			}
 			FB.Feed(string.Empty, "https://www.facebook.com/pages/Soak/000000000000000", Localization.Format("SHARE.LinkTitle"), string.Empty, profile.GetAsShareText(), FacebookPhoto, string.Empty,string.Empty, string.Empty, string.Empty, null, (FBResult result) => {
-				onDone (success ? SocialConnectShare.Success : SocialConnectShare.Cancelled);
+				onDone (result.Error == null && !result.Text.Contains ("cancelled") ? SocialConnectShare.Success : SocialConnectShare.Cancelled);
 			});
 		});
 	}

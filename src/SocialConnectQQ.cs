@@ -103,7 +103,10 @@ public class SocialConnectQQ : SocialConnect {
 
 		public void Login (SocialConnectTokenEvent onLogin) {
 			_onLogin = onLogin;
-			_qqNative.Call ("Login");
+			// Before the helper is initialized, OnQQInitialized logs in with this callback.
+			if (_qqNative != null) {
+				_qqNative.Call ("Login");
+			}
 		}
 	}
 

@@ -17,13 +17,15 @@ public class SpawnBlock : MonoBehaviour
 
 	int _blockIdx;
 	List<Block> _blocks;
+	VoidEvent _onRelaunch;
+	StartEvent _onGameStarted;
 
 	//initialize game and a few event handlers
 	public void OnEnable()
 	{
-		Game.inst.onRelaunch += () => { ResetBlocks(); };
+		Game.inst.onRelaunch += _onRelaunch = () => { ResetBlocks(); };
 
-		Game.inst.onGameStarted += (startMode, startpt) =>
+		Game.inst.onGameStarted += _onGameStarted = (startMode, startpt) =>
 		{
 			if(startMode == StartMode.Continue) {
 				transform.parent.position = new Vector3(startpt.x, 0.0f, 0.0f);
@@ -31,6 +33,12 @@ public class SpawnBlock : MonoBehaviour
 				ResetBlocks();
 			}
 		};
+	}
+
+	public void OnDisable()
+	{
+		Game.inst.onRelaunch -= _onRelaunch;
+		Game.inst.onGameStarted -= _onGameStarted;
 	}
 
 	//reset all blocks
@@ -186,8 +194,12 @@ public class SpawnBlock : MonoBehaviour
 			if (!Game.inst.playerData.HasDoneTutorial(Game.inst.playerData.controlScheme, ControlInput.ALL))
 				return _tutorialBlock;
 
-			//default sequence finished, now select boss sequence
-			result = Game.inst.currentBoss.blockSequence.spawns[_blockIdx - _blockSequence.spawns.Length];
+			//default sequence finished, now select boss sequence (with no boss, re-run default sequence)
+			if (Game.inst.currentBoss == null) {
+				_blockIdx = 0;
+				result = _blockSequence.spawns[_blockIdx];
+			} else
+				result = Game.inst.currentBoss.blockSequence.spawns[_blockIdx - _blockSequence.spawns.Length];
 		} else {
 			result = _blockSequence.spawns[_blockIdx];
 		}

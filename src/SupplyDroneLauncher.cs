@@ -1,6 +1,6 @@
 /*
  * Spawns a supply drone under this launcher each time Game.inst raises onDroneRequest. The handler
- * is subscribed when the component is enabled, and a null kit selects the default drone.
+ * is subscribed while the component is enabled, and a null kit selects the default drone.
  */
 using UnityEngine;
 
@@ -8,9 +8,10 @@ public class SupplyDroneLauncher : MonoBehaviour {
 	
 	public SupplyDrone _defaultDrone;
 	public float _speedRelativeOffsetX = -5f;
+	private DroneRequest _onDroneRequest;
 	
 	private void OnEnable() {
-		Game.inst.onDroneRequest += (KitDef drone) => {
+		Game.inst.onDroneRequest += _onDroneRequest = (KitDef drone) => {
 			Game.inst.analytics.NewEvent("drone:invoked:" + (drone == null ? "(default)" : drone.id), 0);
 			// Places the launcher ahead by the current running speed, so a speed of 12 with the
 			// offset of -5 puts the drone at local x 7.
@@ -22,5 +23,9 @@ public class SupplyDroneLauncher : MonoBehaviour {
 			// Game.inst.droneDefaultAmount.
 			sup.amount = drone == null ? Game.inst.droneDefaultAmount : (int)drone.initValue;
 		};
+	}
+
+	private void OnDisable() {
+		Game.inst.onDroneRequest -= _onDroneRequest;
 	}
 }

@@ -139,8 +139,8 @@ public class TimeLootData
 			
 		case TimeLootReset.Weekly:	
 			// avg 7 days - will not match real calendar
-			// best to init this and save it after first pick
-			snapToday = lastReset;
+			// best to init this and save it after first pick; a week on, a new period starts today
+			snapToday = today < lastReset.AddDays(7) ? lastReset : today;
 			break;
 
 		case TimeLootReset.Sundays:
@@ -153,7 +153,7 @@ public class TimeLootData
 			
 			// snap to begin of this day of week (day starts at 0=sunday, but Sundays enum is 3)
 			int thisday = (int)reset - (int) TimeLootReset.Sundays;
-			if (today.DayOfWeek > (DayOfWeek)thisday)
+			if (today.DayOfWeek >= (DayOfWeek)thisday)
 				// rewind to this week's day
 				snapToday = snapToday.AddDays(-(((int)today.DayOfWeek) - thisday));
 			else

@@ -36,7 +36,7 @@ public class WaterCannon : MonoBehaviour {
 
 	void OnEnable() {
 		if (_dropPool == null) {
-			int poolSize = (int)Mathf.Round ((1/_delay) * _drop._lifeTime);
+			int poolSize = Mathf.Max (1, (int)Mathf.Round ((1/_delay) * _drop._lifeTime));
 			_dropPool = new Drop[poolSize];
 			_water = new GameObject ();
 			_water.name = transform.parent.name + ".Water";

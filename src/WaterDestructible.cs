@@ -16,7 +16,7 @@ public class WaterDestructible : MonoBehaviour {
 	}
 
 	void OnTriggerEnter(Collider other) {
-		if (_life < 0 || (other.gameObject.layer & (int)_hitLayers) != 0) {
+		if (_life < 0 || ((1 << other.gameObject.layer) & (int)_hitLayers) == 0) {
 			return;
 		}
 	

@@ -75,7 +75,8 @@ public class WayPoint : MonoBehaviour {
 			Gizmos.DrawSphere(((SphereCollider)gameObject.collider).center, ((SphereCollider)gameObject.collider).radius);
 		}
 		else {
-			Gizmos.DrawCube(gameObject.collider.bounds.center, gameObject.collider.bounds.extents);
+			Gizmos.matrix = Matrix4x4.identity;
+			Gizmos.DrawCube(gameObject.collider.bounds.center, gameObject.collider.bounds.size);
 		}
 	}
 

@@ -7,7 +7,7 @@
  * answers from them in rank order; the Profile event answers from the stored user details. The Follow
  * event adds or removes FollowId from the ids the player follows and answers both players' profiles;
  * ListGameFriendsRequest answers the profiles of the players followed. Each profile carries its
- * following and followers1 counts. Every other request succeeds with empty data.
+ * following and followers counts. Every other request succeeds with empty data.
  */
 using System;
 using System.Collections.Generic;
@@ -167,7 +167,7 @@ public static class GSServer {
 		foreach (Player x in players.Values) {
 			followers += x.follows.Contains(id) ? 1 : 0;
 		}
-		sd["followers1"] = followers;
+		sd["followers"] = followers;
 		r["scriptData"] = sd;
 		return r;
 	}

@@ -56,7 +56,7 @@ public class ProgressTests {
 		Assert.Equal(GameState.CUTSCENE, game.state);
 		Assert.Equal(keys + 2, game.playerData.keys);
 		int coins = game.playerData.credits - credits;
-		Assert.True(coins >= 100 && coins < 200 && coins % 10 == 0);
+		Assert.True(coins >= 100 && coins <= 200 && coins % 10 == 0);
 		Assert.True(Harness.Shown(coins.ToString()));
 		Harness.Press("_prizeNext");
 		Assert.Equal(GameState.INTRO, game.state);
@@ -76,19 +76,29 @@ public class ProgressTests {
 		daily.id = "daily";
 		daily.resets = TimeLootReset.Daily;
 		daily.countNeeded = 3;
+		TimeLootDef week = new TimeLootDef();
+		week.id = "week";
+		week.resets = TimeLootReset.Weekly;
+		week.countNeeded = 3;
 		// Picked on Tuesday and Wednesday 15 and 16 December 2026.
 		foreach (DateTime day in new DateTime[] { new DateTime(2026, 12, 15, 10, 0, 0), new DateTime(2026, 12, 16, 10, 0, 0) }) {
 			game.today = day;
 			boss.BumpTimeLootCount(day, weekly);
 			boss.BumpTimeLootCount(day, daily);
+			boss.BumpTimeLootCount(day, week);
 		}
 		Assert.Equal(1, boss.GetTimeLootCount(daily));
 		game.today = new DateTime(2026, 12, 19, 23, 0, 0);
 		Assert.Equal(2, boss.GetTimeLootCount(weekly));
 		Assert.Equal(0, boss.GetTimeLootCount(daily));
-		// Sunday the 20th has passed: the week's picks start over.
+		Assert.Equal(2, boss.GetTimeLootCount(week));
+		// On Sunday the 20th the week's picks start over; seven days on from the first pick, so do the week's.
+		game.today = new DateTime(2026, 12, 20, 1, 0, 0);
+		Assert.Equal(0, boss.GetTimeLootCount(weekly));
 		game.today = new DateTime(2026, 12, 21, 1, 0, 0);
 		Assert.Equal(0, boss.GetTimeLootCount(weekly));
+		game.today = new DateTime(2026, 12, 22, 11, 0, 0);
+		Assert.Equal(0, boss.GetTimeLootCount(week));
 	}
 
 	static void Content(Game game) {
@@ -101,7 +111,7 @@ public class ProgressTests {
 		prize.coinsMax = 200;
 		prize.coinsStep = 10;
 		prize.keysMin = 2;
-		prize.keysMax = 3;
+		prize.keysMax = 2;
 		prize.celebrationPrefab = GameObject.CreatePrefab("celebration").transform;
 		content.timeLoot[0].countNeeded = 3;
 		content.timeLoot[0].prizes = new PrizeDef[] { prize };

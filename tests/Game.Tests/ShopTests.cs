@@ -83,6 +83,28 @@ public class ShopTests {
 		Assert.Equal(2, game.playerData.coinMultiplier);
 	}
 
+	[Fact]
+	public void NoStockRefusesAKitOrAModifierAndAnExcludingFilterHidesAModifierFromTheCharactersItLists() {
+		Game game = Harness.Start(Content);
+		game.playerData.SetGearStock("kit_gun1", 0);
+		Assert.False(game.ActivateKit("kit_gun1", true));
+		Assert.Null(game.activatedOffenceKit);
+
+		CharacterData runner = game.playerData.character;
+		game.playerData.SetGearStock("mod_hat", 1);
+		game.ActivateModifier("mod_hat", true, runner, ModifierPlacement.HEAD);
+		game.ActivateModifier("mod_cap", true, runner, ModifierPlacement.HEAD);
+		Assert.Equal("mod_hat", runner.GetModifierId(ModifierPlacement.HEAD));
+		Assert.Equal(0, game.playerData.GetGearStock("mod_hat"));
+		Assert.Equal(0, game.playerData.GetGearStock("mod_cap"));
+
+		ModifierDef hat = game.GetModifier("mod_hat");
+		hat.characterFilter = new string[] { "char1", "char2" };
+		hat.filterExclude = true;
+		Assert.DoesNotContain(hat, game.GetModifiersFiltered(ModifierPlacement.HEAD, "char1"));
+		Assert.Contains(hat, game.GetModifiersFiltered(ModifierPlacement.HEAD, "char3"));
+	}
+
 	// Presses the button drawn over the texture of that placeholder name (a slot or a purse, whose
 	// button is named by the text it shows).
 	static void Tap(string texture) {

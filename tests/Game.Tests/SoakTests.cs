@@ -179,6 +179,82 @@ public class SoakTests {
 		Assert.Equal(game.droneDefaultAmount, game.player.balloons);
 	}
 
+	[Fact]
+	public void EnemiesTakeASoakWithNoBossAndUnderABossListingFewerModesThanThereAre() {
+		Game game = Harness.Start();
+		Enemy enemy = NewEnemy(Vector3.zero);
+		enemy.SendMessage("OnTriggerEnter", NewExplosion(Vector3.zero).collider);
+		Assert.True(enemy.hits > 0);
+
+		// The boss's modifiers as loaded with one entry: the modes past it count as 1.
+		BossDef boss = game.GetBossDef("boss1");
+		boss.enemyHpModifiers = new float[] { 2 };
+		boss.OnAfterDeserialize();
+		Harness.Press("_comic[0]");
+		Harness.Press("_texturePlay");
+		Harness.Press("_shopPlay");
+		// As after two bosses beaten in this run.
+		game.mode = GameMode.HARD;
+		enemy = NewEnemy(Vector3.zero);
+		Explosion explosion = NewExplosion(Vector3.zero);
+		enemy.SendMessage("OnTriggerEnter", explosion.collider);
+		Assert.Equal(explosion.damage / boss.enemyHpModifiers[(int)game.mode], enemy.hits);
+	}
+
+	[Fact]
+	public void AnEnemyOnTheMoveForSecondsIsStunnedByFourDropsInARow() {
+		Game game = Harness.StartRun();
+		GameObject prefab = GameObject.CreatePrefab("Runner");
+		prefab.AddComponent<BoxCollider>();
+		prefab.AddComponent<Rigidbody>();
+		Animation anim = prefab.AddComponent<Animation>();
+		prefab.AddComponent<Enemy>()._initialSpeed = 1;
+		prefab.transform.position = game.player.transform.position + new Vector3(5, 0, 0);
+		Enemy enemy = new ObjectPool<Enemy>(prefab.GetComponent<Enemy>()).Instantiate();
+		Harness.Run(5f);
+		PressKit(KitCat.OFFENCE);
+		Drop drop = Object.FindObjectOfType<Drop>();
+		for (int i = 0; i < 4; i++) {
+			enemy.SendMessage("OnTriggerEnter", drop.collider);
+		}
+		Assert.True(enemy.GetComponent<Animation>().IsPlaying(enemy._animStun));
+	}
+
+	[Fact]
+	public void ADestructibleTakesWaterFromItsHitLayersOnly() {
+		Harness.Start();
+		GameObject go = new GameObject("Hydrant");
+		go.AddComponent<BoxCollider>();
+		go.AddComponent<Rigidbody>();
+		WaterDestructible target = go.AddComponent<WaterDestructible>();
+		target._hitLayers = 1 << 4;
+		Harness.Run(0.1f);
+		GameObject water = new GameObject("Drop");
+		water.AddComponent<SphereCollider>();
+		water.AddComponent<Drop>();
+		water.layer = 4;
+		go.SendMessage("OnTriggerEnter", water.GetComponent<Collider>());
+		water.layer = 0;
+		go.SendMessage("OnTriggerEnter", water.GetComponent<Collider>());
+		Assert.Equal(9, target._life);
+	}
+
+	[Fact]
+	public void TheRunnersPartsReenabledAnswerAKitOnce() {
+		Game game = Harness.StartRun();
+		GameSession session = Session(game);
+		foreach (Behaviour part in new Behaviour[] { game.player, game.player.GetComponent<PlayerController>(), Object.FindObjectOfType<SupplyDroneLauncher>() }) {
+			part.enabled = false;
+			part.enabled = true;
+		}
+		int water = session.water;
+		GUIRecorder.Press(GUIRecorder.FindButton("_hudPauseButton") + 1 + (int)KitCat.OFFENCE);
+		PlayerLoop.RunFrame();
+		Assert.Equal(water + (int)game.GetKit("kit_gun1").initValue, session.water);
+		PressKit(KitCat.DRONE);
+		Assert.Single(Object.FindObjectsOfType<SupplyDrone>());
+	}
+
 	// The player's health, water and balloons in this life.
 	static GameSession Session(Game game) {
 		return (GameSession)typeof(PlayerBody).GetField("_session", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.player);
@@ -195,6 +271,15 @@ public class SoakTests {
 	static void PressKit(KitCat category) {
 		GUIRecorder.Press(GUIRecorder.FindButton("_hudPauseButton") + 1 + (int)category);
 		Harness.Run(0.1f);
+	}
+
+	static Explosion NewExplosion(Vector3 at) {
+		GameObject go = new GameObject("Explosion");
+		go.transform.position = at;
+		go.AddComponent<SphereCollider>();
+		Explosion explosion = go.AddComponent<Explosion>();
+		Harness.Run(0.1f);
+		return explosion;
 	}
 
 	static Enemy NewEnemy(Vector3 at) {
