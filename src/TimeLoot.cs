@@ -164,7 +164,7 @@ public class TimeLootData
 			switch (snapToday.DayOfWeek)
 			{
 			case DayOfWeek.Sunday: 		snapToday = snapToday.AddDays(-6); break;
-			case DayOfWeek.Monday: 	 	snapToday = snapToday.AddDays(-7); break;
+			case DayOfWeek.Monday: 	 	snapToday = snapToday.AddDays(0); break;
 			case DayOfWeek.Tuesday: 	snapToday = snapToday.AddDays(-1); break;
 			case DayOfWeek.Wednesday: 	snapToday = snapToday.AddDays(-2); break;
 			case DayOfWeek.Thursday: 	snapToday = snapToday.AddDays(-3); break;
@@ -181,7 +181,7 @@ public class TimeLootData
 			case DayOfWeek.Wednesday: 	snapToday = snapToday.AddDays(-4); break;
 			case DayOfWeek.Thursday: 	snapToday = snapToday.AddDays(-5); break;
 			case DayOfWeek.Friday: 		snapToday = snapToday.AddDays(-6); break;
-			case DayOfWeek.Saturday: 	snapToday = snapToday.AddDays(-7); break;
+			case DayOfWeek.Saturday: 	snapToday = snapToday.AddDays(0); break;
 			}
 			break;
 		}

@@ -80,23 +80,30 @@ public class ProgressTests {
 		week.id = "week";
 		week.resets = TimeLootReset.Weekly;
 		week.countNeeded = 3;
+		TimeLootDef weekdays = new TimeLootDef();
+		weekdays.id = "weekdays";
+		weekdays.resets = TimeLootReset.Weekdays;
+		weekdays.countNeeded = 3;
 		// Picked on Tuesday and Wednesday 15 and 16 December 2026.
 		foreach (DateTime day in new DateTime[] { new DateTime(2026, 12, 15, 10, 0, 0), new DateTime(2026, 12, 16, 10, 0, 0) }) {
 			game.today = day;
 			boss.BumpTimeLootCount(day, weekly);
 			boss.BumpTimeLootCount(day, daily);
 			boss.BumpTimeLootCount(day, week);
+			boss.BumpTimeLootCount(day, weekdays);
 		}
 		Assert.Equal(1, boss.GetTimeLootCount(daily));
 		game.today = new DateTime(2026, 12, 19, 23, 0, 0);
 		Assert.Equal(2, boss.GetTimeLootCount(weekly));
 		Assert.Equal(0, boss.GetTimeLootCount(daily));
 		Assert.Equal(2, boss.GetTimeLootCount(week));
-		// On Sunday the 20th the week's picks start over; seven days on from the first pick, so do the week's.
+		// The picks start over on Sunday the 20th for Sundays, on Monday the 21st for weekdays, and seven
+		// days on from the first pick for a week.
 		game.today = new DateTime(2026, 12, 20, 1, 0, 0);
 		Assert.Equal(0, boss.GetTimeLootCount(weekly));
 		game.today = new DateTime(2026, 12, 21, 1, 0, 0);
 		Assert.Equal(0, boss.GetTimeLootCount(weekly));
+		Assert.Equal(0, boss.GetTimeLootCount(weekdays));
 		game.today = new DateTime(2026, 12, 22, 11, 0, 0);
 		Assert.Equal(0, boss.GetTimeLootCount(week));
 	}
