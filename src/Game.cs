@@ -374,8 +374,10 @@ public class Game : MonoBehaviour, ISerializationCallbackReceiver {
                 DebugOnly.Format( "Time to refresh authentication!" );
 
                 _launchLoadCancelled = false;
+                bool introShown = false;
                 inst.RefreshConnection( delegate ( LoadState state, float progress ) {
-                    if ( state == LoadState.Done || _launchLoadCancelled ) {
+                    if ( !introShown && ( state == LoadState.Done || _launchLoadCancelled ) ) {
+                        introShown = true;
                         ShowIntro();
                     }
 
