@@ -593,6 +593,11 @@ public class PlayerBody : MonoBehaviour
             if ( startMode == StartMode.Restart )
             {
                 Game.inst.mode = GameMode.EASY;
+                // a retry from game over banks the run's coins, as a relaunch does
+                if ( _totals.pickedCoins > 0 )
+                {
+                    Game.inst.playerData.EarnCredits( CreditsType.Coins, _totals.pickedCoins, EarnCreditsMethod.InGame );
+                }
                 _totals.Reset();
                 _session.Reset();
                 _guiScore = -1;
@@ -2084,7 +2089,7 @@ public class PlayerBody : MonoBehaviour
             }
             int prevmult = Game.inst.currentBoss.multiplier;
             float prevmultprogress = Game.inst.currentBoss.multiplierProgress;
-            Game.inst.currentBoss.killed += _totals.bossKills;
+            Game.inst.currentBoss.killed ++;
             int currentmult = Game.inst.currentBoss.multiplier;
             float currentmultprogress = Game.inst.currentBoss.multiplierProgress;
 

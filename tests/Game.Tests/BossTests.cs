@@ -32,8 +32,18 @@ public class BossTests {
 		Assert.True(Harness.Shown("BOSSDEFEATED.unlocked"));
 		Assert.True(game.playerData.GetBoss("boss2").unlocked);
 		Assert.Equal(GameMode.NORMAL, game.mode);
+		Assert.Equal(1, game.currentBoss.killed);
 		Harness.Press("_bossDefeatedNext");
 		Assert.Equal(GameState.RUNNING, game.state);
+
+		// The boss comes again in the same run and falls again: one more kill for its level.
+		boss = new ObjectPool<Enemy>(prefab.GetComponent<Enemy>()).Instantiate();
+		Harness.Run(2f);
+		boss.transform.position = game.player.transform.position + Vector3.down;
+		GameOverTests.Hit(game, boss.gameObject);
+		Assert.Equal(GameState.BOSSDEFEATED, game.state);
+		Assert.Equal(2, game.currentBoss.killed);
+		Harness.Press("_bossDefeatedNext");
 
 		for (int i = 0; i < 6; i++) {
 			Loot crown = Scene.NewLoot(new GameObject("Crown"));
