@@ -318,8 +318,9 @@ public class BossData
 				}
 			}
 		} else {
-			tlldata = new TimeLootData(today, def.id, 1);
+			tlldata = new TimeLootData(today, def.id, 0);
 			_timeLootPicked[def.id] = tlldata;
+			BumpTimeLootCount(today, def);
 		}
 	}
 

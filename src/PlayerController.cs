@@ -286,8 +286,8 @@ public class PlayerController : MonoBehaviour {
         if (this._dragPt.x > (float)Screen.width)
             this._dragPt.x = (float)Screen.width;
 
-        //deactive kit if water has been empty for some time
-        if ((bool)((Object)Game.inst.offenceKitDeactivator) && !this._player.UseWater(dt))
+        //deactive kit if water has been empty for some time (the water runs only while running)
+        if (Game.inst.state == GameState.RUNNING && (bool)((Object)Game.inst.offenceKitDeactivator) && !this._player.UseWater(dt))
             Game.inst.DeactivateKit(Game.inst.activatedOffenceKit);
         if ((bool)((Object)Game.inst.defenceKitDeactivator) && (double)Game.inst.defenceKitDeactivator.life <= 0.0)
             Game.inst.DeactivateKit(Game.inst.activatedDefenceKit);

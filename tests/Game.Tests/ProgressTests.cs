@@ -84,6 +84,14 @@ public class ProgressTests {
 		weekdays.id = "weekdays";
 		weekdays.resets = TimeLootReset.Weekdays;
 		weekdays.countNeeded = 3;
+		// A loot of one pick a day: its first pick makes a prize.
+		TimeLootDef once = new TimeLootDef();
+		once.id = "once";
+		once.resets = TimeLootReset.Daily;
+		once.countNeeded = 1;
+		once.prizes = new PrizeDef[] { new PrizeDef() };
+		once.prizes[0].id = "prize";
+		once.prizes[0].chance = 100;
 		// Picked on Tuesday and Wednesday 15 and 16 December 2026.
 		foreach (DateTime day in new DateTime[] { new DateTime(2026, 12, 15, 10, 0, 0), new DateTime(2026, 12, 16, 10, 0, 0) }) {
 			game.today = day;
@@ -91,6 +99,8 @@ public class ProgressTests {
 			boss.BumpTimeLootCount(day, daily);
 			boss.BumpTimeLootCount(day, week);
 			boss.BumpTimeLootCount(day, weekdays);
+			boss.BumpTimeLootCount(day, once);
+			Assert.Same(once.prizes[0], boss.ClaimTimeLootPrize(day, once));
 		}
 		Assert.Equal(1, boss.GetTimeLootCount(daily));
 		game.today = new DateTime(2026, 12, 19, 23, 0, 0);

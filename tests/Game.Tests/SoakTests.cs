@@ -138,6 +138,18 @@ public class SoakTests {
 	}
 
 	[Fact]
+	public void AWaterGunHoldsItsWaterWhileTheGameIsPaused() {
+		Game game = Harness.StartRun();
+		GameSession session = Session(game);
+		PressKit(KitCat.OFFENCE);
+		Harness.Press("_hudPauseButton");
+		int water = session.water;
+		Harness.Run(12f);
+		Assert.Equal(water, session.water);
+		Assert.NotNull(game.activatedOffenceKit);
+	}
+
+	[Fact]
 	public void AHealAfterAHitRestoresHealthAtOnceAndHealsTheNextHitToo() {
 		Game game = Harness.StartRun();
 		GameSession session = Session(game);
