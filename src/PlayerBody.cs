@@ -536,13 +536,7 @@ public class PlayerBody : MonoBehaviour
 
         Game.inst.onRelaunch += _onRelaunch = delegate()
         {
-            if ( _totals.pickedCoins > 0 )
-            {
-                Game.inst.platform.analytics.NewReward( "credits:picked", _totals.pickedCoins );
-                Game.inst.playerData.EarnCredits( CreditsType.Coins, _totals.pickedCoins, EarnCreditsMethod.InGame );
-                _totals.Reset();
-                _guiCredits = -1;
-            }
+            BankPickedCoins();
             ignoreEnemyCollision = false;
             SetRendererEnabled( true );
         };
@@ -594,10 +588,7 @@ public class PlayerBody : MonoBehaviour
             {
                 Game.inst.mode = GameMode.EASY;
                 // a retry from game over banks the run's coins, as a relaunch does
-                if ( _totals.pickedCoins > 0 )
-                {
-                    Game.inst.playerData.EarnCredits( CreditsType.Coins, _totals.pickedCoins, EarnCreditsMethod.InGame );
-                }
+                BankPickedCoins();
                 _totals.Reset();
                 _session.Reset();
                 _guiScore = -1;
@@ -848,6 +839,18 @@ public class PlayerBody : MonoBehaviour
             {
                 _hudKitOverlays[i] = _hudKits[i].Clone(false);
             }
+        }
+    }
+
+    // the coins picked in this run go to the player's credits
+    void BankPickedCoins()
+    {
+        if ( _totals.pickedCoins > 0 )
+        {
+            Game.inst.platform.analytics.NewReward( "credits:picked", _totals.pickedCoins );
+            Game.inst.playerData.EarnCredits( CreditsType.Coins, _totals.pickedCoins, EarnCreditsMethod.InGame );
+            _totals.Reset();
+            _guiCredits = -1;
         }
     }
 

@@ -62,6 +62,26 @@ public class SocialConnectFB : SocialConnect {
 		});
 	}
 
+	/// <summary>
+	/// Shares once logged in; a failed login reports Cancelled and shares nothing.
+	/// </summary>
+	void FBLoginAndShare(SocialConnectShareEvent onDone, System.Action share) {
+		FBLoginAndCall ((success) => {
+			if (success) {
+				share ();
+			} else {
+				onDone (SocialConnectShare.Cancelled);
+			}
+		});
+	}
+
+	/// <summary>
+	/// Counts as success only with no error and a response text that lacks "cancelled".
+	/// </summary>
+	void ReportShare(FBResult result, SocialConnectShareEvent onDone) {
+		onDone (result.Error == null && !result.Text.Contains ("cancelled") ? SocialConnectShare.Success : SocialConnectShare.Cancelled);
+	}
+
 	public void GetAccessToken ( SocialConnectTokenEvent onDone ) {
 		// Yields the SDK's current token when logged in and null otherwise; the second value is
 		// always empty.
@@ -86,53 +106,35 @@ public class SocialConnectFB : SocialConnect {
 	}
 
 	public void SendInvite ( Texture2D icon, SocialConnectShareEvent onDone ) {
-		FBLoginAndCall ((success) => {
-			if (!success) {
-				onDone (SocialConnectShare.Cancelled);
-				return;
-			}
+		FBLoginAndShare (onDone, () => {
 			FB.AppRequest(Localization.Format("INVITE.Body"), null, null, null, null, null, string.Empty, Localization.Format("INVITE.Title"), (FBResult result) => {
 				DebugOnly.Log("FB AppRequest result: " + result.Error + " / " + result.Text);
-				// Counts as success only with no error and a response text that lacks "cancelled".
-				onDone (result.Error == null && !result.Text.Contains ("cancelled") ? SocialConnectShare.Success : SocialConnectShare.Cancelled);
+				ReportShare (result, onDone);
 			});
 		});
 	}
 
 	public void ShareGameLink ( Texture2D icon, SocialConnectShareEvent onDone ) {
-		FBLoginAndCall ((success) => {
-			if (!success) {
-				onDone (SocialConnectShare.Cancelled);
-				return;
-			}
+		FBLoginAndShare (onDone, () => {
 			FB.Feed(string.Empty, "https://www.facebook.com/pages/Soak/000000000000000", Localization.Format("SHARE.LinkTitle"), Localization.Format("SHARE.GameName"), Localization.Format("SHARE.Body"), FacebookPhoto, string.Empty,string.Empty, string.Empty, string.Empty, null, (FBResult result) => {
-				// Counts as success only with no error and a response text that lacks "cancelled", as for invites.
-				onDone (result.Error == null && !result.Text.Contains ("cancelled") ? SocialConnectShare.Success : SocialConnectShare.Cancelled);
+				ReportShare (result, onDone);
 			});
 		});
 	}
 
 	public void ShareHighscore ( Texture2D icon, GameTotals totals, SocialConnectShareEvent onDone ) {
-		FBLoginAndCall ((success) => {
-			if (!success) {
-				onDone (SocialConnectShare.Cancelled);
-				return;
-			}
+		FBLoginAndShare (onDone, () => {
 			// The score text is the story description, and the caption is empty.
 			FB.Feed(string.Empty, "https://www.facebook.com/pages/Soak/000000000000000", Localization.Format("SHARE.LinkTitle"), string.Empty, totals.GetAsShareText(), FacebookPhoto, string.Empty,string.Empty, string.Empty, string.Empty, null, (FBResult result) => {
-				onDone (result.Error == null && !result.Text.Contains ("cancelled") ? SocialConnectShare.Success : SocialConnectShare.Cancelled);
+				ReportShare (result, onDone);
 			});
 		});
 	}
 
 	public void ShareProfile ( Texture2D icon, byte[] capture, PlayerProfile profile, SocialConnectShareEvent onDone ) {
-		FBLoginAndCall ((success) => {
-			if (!success) {
-				onDone (SocialConnectShare.Cancelled);
-				return;
-			}
+		FBLoginAndShare (onDone, () => {
 			FB.Feed(string.Empty, "https://www.facebook.com/pages/Soak/000000000000000", Localization.Format("SHARE.LinkTitle"), string.Empty, profile.GetAsShareText(), FacebookPhoto, string.Empty,string.Empty, string.Empty, string.Empty, null, (FBResult result) => {
-				onDone (result.Error == null && !result.Text.Contains ("cancelled") ? SocialConnectShare.Success : SocialConnectShare.Cancelled);
+				ReportShare (result, onDone);
 			});
 		});
 	}

@@ -68,27 +68,12 @@ public class ProgressTests {
 	public void TimeLootCountsHoldUntilTheirResetDayComes() {
 		Game game = Harness.Start();
 		BossData boss = game.playerData.GetBoss("boss1");
-		TimeLootDef weekly = new TimeLootDef();
-		weekly.id = "sundays";
-		weekly.resets = TimeLootReset.Sundays;
-		weekly.countNeeded = 3;
-		TimeLootDef daily = new TimeLootDef();
-		daily.id = "daily";
-		daily.resets = TimeLootReset.Daily;
-		daily.countNeeded = 3;
-		TimeLootDef week = new TimeLootDef();
-		week.id = "week";
-		week.resets = TimeLootReset.Weekly;
-		week.countNeeded = 3;
-		TimeLootDef weekdays = new TimeLootDef();
-		weekdays.id = "weekdays";
-		weekdays.resets = TimeLootReset.Weekdays;
-		weekdays.countNeeded = 3;
+		TimeLootDef weekly = Loot("sundays", TimeLootReset.Sundays, 3);
+		TimeLootDef daily = Loot("daily", TimeLootReset.Daily, 3);
+		TimeLootDef week = Loot("week", TimeLootReset.Weekly, 3);
+		TimeLootDef weekdays = Loot("weekdays", TimeLootReset.Weekdays, 3);
 		// A loot of one pick a day: its first pick makes a prize.
-		TimeLootDef once = new TimeLootDef();
-		once.id = "once";
-		once.resets = TimeLootReset.Daily;
-		once.countNeeded = 1;
+		TimeLootDef once = Loot("once", TimeLootReset.Daily, 1);
 		once.prizes = new PrizeDef[] { new PrizeDef() };
 		once.prizes[0].id = "prize";
 		once.prizes[0].chance = 100;
@@ -116,6 +101,14 @@ public class ProgressTests {
 		Assert.Equal(0, boss.GetTimeLootCount(weekdays));
 		game.today = new DateTime(2026, 12, 22, 11, 0, 0);
 		Assert.Equal(0, boss.GetTimeLootCount(week));
+	}
+
+	static TimeLootDef Loot(string id, TimeLootReset resets, int countNeeded) {
+		TimeLootDef def = new TimeLootDef();
+		def.id = id;
+		def.resets = resets;
+		def.countNeeded = countNeeded;
+		return def;
 	}
 
 	static void Content(Game game) {
