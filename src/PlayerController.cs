@@ -103,14 +103,14 @@ public class PlayerController : MonoBehaviour {
             {
                 this.ResetPlayerPosition();
             }
-            this._dragPt.x = (float)(Screen.width / 2);
+            this._dragPt.x = Screen.width / 2;
         };
         Game.inst.onKitActivated += _onKitActivated = delegate(KitDef kit)
         {
             //if this is not a drone kit (although technically spawned by the drone!) then instantiate kit prefab and perform activation
             if (kit.category != KitCat.DRONE && kit.prefab)
             {
-                GameObject instance = (GameObject)Instantiate((Object)kit.prefab, Vector3.zero, Quaternion.identity);
+                GameObject instance = (GameObject)Instantiate(kit.prefab, Vector3.zero, Quaternion.identity);
                 instance.transform.parent = this._playerKitAttach;
                 instance.transform.position = this._playerKitAttach.position;
                 instance.transform.rotation = this._playerKitAttach.rotation;
@@ -147,8 +147,8 @@ public class PlayerController : MonoBehaviour {
         {
             this._bossX = 0.0f;
         };
-        this.GetComponent<DragRecognizer>().OnGesture += new GestureRecognizer<DragGesture>.GestureEventHandler(this.OnDrag);
-        this.GetComponent<FingerDownDetector>().OnFingerDown += new FingerEventDetector<FingerDownEvent>.FingerEventHandler(this.OnFingerDown);
+        this.GetComponent<DragRecognizer>().OnGesture += this.OnDrag;
+        this.GetComponent<FingerDownDetector>().OnFingerDown += this.OnFingerDown;
     }
 
     //actually reset the player position
@@ -157,7 +157,7 @@ public class PlayerController : MonoBehaviour {
         this.transform.localPosition = new Vector3(0.0f, Game.inst.playerStart.y, Game.inst.playerStart.z);
         this._player.transform.localPosition = this.transform.localPosition;
         this._dragTarget.z = this.transform.position.z;
-        this._dragPt.x = (float)(Screen.width / 2);
+        this._dragPt.x = Screen.width / 2;
         Game.inst.runningSpeed = 0.0f;
         this._bossX = 0.0f;
     }
@@ -182,8 +182,8 @@ public class PlayerController : MonoBehaviour {
         Game.inst.onKitActivated -= _onKitActivated;
         Game.inst.onBossMode -= _onBossMode;
         Game.inst.onContinueAfterBoss -= _onContinueAfterBoss;
-        this.GetComponent<DragRecognizer>().OnGesture -= new GestureRecognizer<DragGesture>.GestureEventHandler(this.OnDrag);
-        this.GetComponent<FingerDownDetector>().OnFingerDown -= new FingerEventDetector<FingerDownEvent>.FingerEventHandler(this.OnFingerDown);
+        this.GetComponent<DragRecognizer>().OnGesture -= this.OnDrag;
+        this.GetComponent<FingerDownDetector>().OnFingerDown -= this.OnFingerDown;
     }
 
     //handle gyro and keyboard controls and the escape key
@@ -200,14 +200,14 @@ public class PlayerController : MonoBehaviour {
 				if(gyro.gravity.z > 0.0f) {
 					gravity = -gravity;
 				}
-				this.SetDragPt(new Vector2((float)(Screen.width / 2) + x * gravity, (float)(Screen.height / 10)));
+				this.SetDragPt(new Vector2(Screen.width / 2 + x * gravity, Screen.height / 10));
 				break;
 			}
             case ControlScheme.KEYBOARD:
                 if (Input.GetKey(KeyCode.LeftArrow) || Input.GetKey(KeyCode.A))
-                    this.SetDragPt(new Vector2(this._dragPt.x - this._keyboardSensitivity * (float)Screen.width, (float)(Screen.height / 10)));
+                    this.SetDragPt(new Vector2(this._dragPt.x - this._keyboardSensitivity * Screen.width, Screen.height / 10));
                 else if (Input.GetKey(KeyCode.RightArrow) || Input.GetKey(KeyCode.D))
-                    this.SetDragPt(new Vector2(this._dragPt.x + this._keyboardSensitivity * (float)Screen.width, (float)(Screen.height / 10)));
+                    this.SetDragPt(new Vector2(this._dragPt.x + this._keyboardSensitivity * Screen.width, Screen.height / 10));
                 if (Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.S) || Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.RightControl))
                     this.FireBalloon();
                 if (Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W))
@@ -237,13 +237,13 @@ public class PlayerController : MonoBehaviour {
                 break;
             case GameState.INTRO:
                 if (Input.GetKeyDown(KeyCode.Escape))
-                    Game.inst.ShowMessage("QUIT.Title", "QUIT.Yes", "QUIT.No", (System.Action<int>)((res) =>
+                    Game.inst.ShowMessage("QUIT.Title", "QUIT.Yes", "QUIT.No", (res) =>
                     {
                         if (res == -2)
                             Application.Quit();
                         else
                             Game.inst.ShowIntro();
-                    }));
+                    });
                 break;
             case GameState.SETTINGS:
                 if (Input.GetKeyDown(KeyCode.Escape))
@@ -278,18 +278,18 @@ public class PlayerController : MonoBehaviour {
         float dt = Time.fixedDeltaTime;
 
         //slide back to center if no input
-        this._dragPt.x = Mathf.Lerp(this._dragPt.x, (float)(Screen.width / 2), 1.5f * dt);
+        this._dragPt.x = Mathf.Lerp(this._dragPt.x, Screen.width / 2, 1.5f * dt);
 
         //hack to keep movement within screen
         if (this._dragPt.x < 0.0f)
             this._dragPt.x = 0.0f;
-        if (this._dragPt.x > (float)Screen.width)
-            this._dragPt.x = (float)Screen.width;
+        if (this._dragPt.x > Screen.width)
+            this._dragPt.x = Screen.width;
 
         //deactive kit if water has been empty for some time (the water runs only while running)
-        if (Game.inst.state == GameState.RUNNING && (bool)((Object)Game.inst.offenceKitDeactivator) && !this._player.UseWater(dt))
+        if (Game.inst.state == GameState.RUNNING && Game.inst.offenceKitDeactivator && !this._player.UseWater(dt))
             Game.inst.DeactivateKit(Game.inst.activatedOffenceKit);
-        if ((bool)((Object)Game.inst.defenceKitDeactivator) && (double)Game.inst.defenceKitDeactivator.life <= 0.0)
+        if (Game.inst.defenceKitDeactivator && Game.inst.defenceKitDeactivator.life <= 0.0f)
             Game.inst.DeactivateKit(Game.inst.activatedDefenceKit);
 
         this.SetControllerPosition(dt);
@@ -298,7 +298,7 @@ public class PlayerController : MonoBehaviour {
         if (this._balloonTimer > 0.0f)
         {
             this._balloonTimer -= dt;
-            if (this._balloonTimer <= 0.0f && (Object)Game.inst.offenceKitDeactivator != (Object)null && Game.inst.offenceKitDeactivator.isPaused)
+            if (this._balloonTimer <= 0.0f && Game.inst.offenceKitDeactivator != null && Game.inst.offenceKitDeactivator.isPaused)
             {
                 //player has waited long enough, unfreeze kit and activate it
                 Game.inst.offenceKitDeactivator.Play();
@@ -309,17 +309,17 @@ public class PlayerController : MonoBehaviour {
         this.SetAnimation();
 
         //determine direction vector the player want be in
-        Vector3 vector3 = this.transform.position - this._player.transform.position;
-        vector3.y = this._accY;
+        Vector3 toController = this.transform.position - this._player.transform.position;
+        toController.y = this._accY;
         Vector3 controllerVelocity;
         //differentiate between on-ground and in-air movements
         if (this._grounded)
         {
-            controllerVelocity = new Vector3(this._playerPull.x * vector3.x, this._playerPull.y * vector3.y, this._playerPull.z * vector3.z);
+            controllerVelocity = new Vector3(this._playerPull.x * toController.x, this._playerPull.y * toController.y, this._playerPull.z * toController.z);
         }
         else
         {
-            controllerVelocity = new Vector3(this._playerPullAir.x * vector3.x, this._playerPullAir.y * vector3.y, this._playerPullAir.z * vector3.z);
+            controllerVelocity = new Vector3(this._playerPullAir.x * toController.x, this._playerPullAir.y * toController.y, this._playerPullAir.z * toController.z);
             //move very fast/jump out of city walls
             controllerVelocity = Vector3.Lerp(this._player.velocity, controllerVelocity, 5f * dt);
         }
@@ -350,26 +350,25 @@ public class PlayerController : MonoBehaviour {
             return;
 
         float dx = this._bossX - this.transform.parent.position.x;
-        float num = 3f;
+        float slowDownDistance = 3f;
         //slow down before boss, stop 
-        if (this._bossX != 0.0f && (double)dx < (double)num)
+        if (this._bossX != 0.0f && dx < slowDownDistance)
         {
-            if ((double)dx > 0.100000001490116)
-                Game.inst.runningSpeed = Mathf.SmoothStep(this.maxRunningSpeed, 0.0f, (num - dx) / num);
+            if (dx > 0.1f)
+                Game.inst.runningSpeed = Mathf.SmoothStep(this.maxRunningSpeed, 0.0f, (slowDownDistance - dx) / slowDownDistance);
             else
                 Game.inst.runningSpeed = 0.0f;
         }
         else
         {
             //increase to max running speed
-            if ((double)Game.inst.runningSpeed < (double)this.maxRunningSpeed)
+            if (Game.inst.runningSpeed < this.maxRunningSpeed)
                 Game.inst.runningSpeed += 7.5f * Time.deltaTime;
             //decrease to max running speed (in case difficulity question is implemented in menu during game)
-            if ((double)Game.inst.runningSpeed > (double)this.maxRunningSpeed)
+            if (Game.inst.runningSpeed > this.maxRunningSpeed)
                 Game.inst.runningSpeed = this.maxRunningSpeed;
         }
-        float num1 = Game.inst.runningSpeed * Time.deltaTime;
-        this.transform.parent.transform.Translate(new Vector3(num1, 0.0f, 0.0f));
+        this.transform.parent.transform.Translate(new Vector3(Game.inst.runningSpeed * Time.deltaTime, 0.0f, 0.0f));
     }
 
     //select animation clip depending on player state
@@ -380,21 +379,21 @@ public class PlayerController : MonoBehaviour {
             return;
         string anim = this._idleAnimation;
         //play animation corresponding to balloon status 
-        if ((double)Game.inst.runningSpeed > 0.25 && Game.inst.state == GameState.RUNNING)
+        if (Game.inst.runningSpeed > 0.25f && Game.inst.state == GameState.RUNNING)
             anim = this._playerKitAttach.childCount == 0 ? this._runAnimationEmpty : this._runAnimation;
         if (this._grounded)
         {
-            float num = this.transform.position.z - this._player.transform.position.z;
-            if ((double)num < -0.0500000007450581)
+            float lean = this.transform.position.z - this._player.transform.position.z;
+            if (lean < -0.05f)
                 anim = this._playerKitAttach.childCount == 0 ? this._leanRightAnimationEmpty : this._leanRightAnimation;
-            else if ((double)num > 0.0500000007450581)
+            else if (lean > 0.05f)
                 anim = this._playerKitAttach.childCount == 0 ? this._leanLeftAnimationEmpty : this._leanLeftAnimation;
             this._player.PlayAnimation(anim, true, WrapMode.Loop);
         }
         else
         {
             //jump animations
-            if ((double)this._accY > 0.0)
+            if (this._accY > 0.0f)
                 anim = this._jumpUpAnim;
             else
                 anim = this._fallDownAnim;
@@ -421,22 +420,21 @@ public class PlayerController : MonoBehaviour {
 
         this._dragVelocity *= Mathf.Clamp(1f - 3f * dt, 0.0f, 1f);
         //make sure player stays on road
-        if ((double)originalPos.z < (double)this._player.transform.position.z - _maxZdeviation)
+        if (originalPos.z < this._player.transform.position.z - _maxZdeviation)
             originalPos.z = this._player.transform.position.z - _maxZdeviation;
         //..or path
-        if ((double)originalPos.z > (double)this._player.transform.position.z + _maxZdeviation)
+        if (originalPos.z > this._player.transform.position.z + _maxZdeviation)
             originalPos.z = this._player.transform.position.z + _maxZdeviation;
-        Ray ray;
-        ray = new Ray();
+        Ray ray = new Ray();
         ray.direction = new Vector3(0.0f, -1f, 0.0f);
         ray.origin = this._player.transform.position + new Vector3(0.0f, 0.1f, 0.0f);
         RaycastHit hitInfo;
         float newY = 0.0f;
         this._grounded = false;
         //cast a ray to the ground (height map, yea!)
-        if (Physics.Raycast(ray, out hitInfo, 10.0f, (int)this._collisionLayers))
+        if (Physics.Raycast(ray, out hitInfo, 10.0f, this._collisionLayers))
         {
-            this._grounded = (double)Mathf.Abs(hitInfo.distance) <= 0.109999999403954;
+            this._grounded = Mathf.Abs(hitInfo.distance) <= 0.11f;
             newY = hitInfo.point.y;
             if (this._grounded)
             {
@@ -453,12 +451,12 @@ public class PlayerController : MonoBehaviour {
                 {
                     this._surfSpray.Stop();
                     this._surfing = false;
-                    if ((double)Time.time - (double)this._surfStart > 0.100000001490116)
+                    if (Time.time - this._surfStart > 0.1f)
                     {
                         //send surfing bonus
-                        float num = Time.time - this._surfStart;
-                        Game.inst.sendScore(ScoreType.CarSurf, num, _player.transform.position);
-                        Game.inst.sendAchievementDetected(AchievementType.Surfer, Game.inst.currentBoss.id, num);
+                        float surfTime = Time.time - this._surfStart;
+                        Game.inst.sendScore(ScoreType.CarSurf, surfTime, _player.transform.position);
+                        Game.inst.sendAchievementDetected(AchievementType.Surfer, Game.inst.currentBoss.id, surfTime);
                     }
                 }
             }
@@ -468,27 +466,26 @@ public class PlayerController : MonoBehaviour {
         else
             this._accY -= this._gravity * dt;
         //detect wall sides
-        Vector3 vector3 = originalPos - this._player.transform.position;
-        ray.direction = vector3.normalized;
-        float num1 = 0.4f;
-        if (Physics.Raycast(ray, out hitInfo, 2f, (int)this._collisionLayers) && (double)hitInfo.distance < (double)vector3.magnitude - (double)num1)
-            originalPos = ray.origin + ray.direction * (hitInfo.distance - num1);
+        Vector3 toTarget = originalPos - this._player.transform.position;
+        ray.direction = toTarget.normalized;
+        float wallDistance = 0.4f;
+        if (Physics.Raycast(ray, out hitInfo, 2f, this._collisionLayers) && hitInfo.distance < toTarget.magnitude - wallDistance)
+            originalPos = ray.origin + ray.direction * (hitInfo.distance - wallDistance);
         
         //do not allow endless jumps
         if (this._jumpNextFrame)
         {
-            if (this._grounded && (double)this._jumpTimer <= 0.0)
+            if (this._grounded && this._jumpTimer <= 0.0f)
             {
                 originalPos.y = this._player.transform.position.y + this._jumpHeight;
                 this._jumpTimer = this._jumpGrace;
                 this._grounded = false;
-                AudioSource audioSource = this.GetComponent<AudioSource>();
-                audioSource.PlayOneShot(this._sndfxJump);
+                this.GetComponent<AudioSource>().PlayOneShot(this._sndfxJump);
             }
             this._jumpNextFrame = false;
         }
         //move or reset jump animation
-        if ((double)this._jumpTimer > 0.0)
+        if (this._jumpTimer > 0.0f)
         {
             this._jumpTimer -= dt;
             if (originalPos.y > this._player.transform.position.y)
@@ -502,9 +499,9 @@ public class PlayerController : MonoBehaviour {
         //avoid jumps thru country blocks
         if (originalPos.y < newY)
             originalPos.y = newY;
-        if ((double)originalPos.y < -0.5)
+        if (originalPos.y < -0.5f)
             originalPos.y = -0.5f;
-        if ((double)originalPos.y > this._maxY)
+        if (originalPos.y > this._maxY)
             originalPos.y = this._maxY;
         originalPos.x = this.transform.parent.position.x;
 
@@ -515,43 +512,43 @@ public class PlayerController : MonoBehaviour {
     private void CalcNearAndFarEdges()
     {
 
-        Ray ray1 = Camera.main.ScreenPointToRay((Vector3)new Vector2(0.0f, (float)Screen.height));
-        float num1 = ray1.origin.y / ray1.direction.y;
-        float num2 = ray1.origin.x - num1 * ray1.direction.x;
-        float num3 = ray1.origin.z - num1 * ray1.direction.z;
-        Ray ray2 = Camera.main.ScreenPointToRay((Vector3)new Vector2(0.0f, 0.0f));
-        float num4 = ray2.origin.y / ray2.direction.y;
-        float newZ1 = ray2.origin.x - num4 * ray2.direction.x;
-        float num5 = ray2.origin.z - num4 * ray2.direction.z;
-        Ray ray3 = Camera.main.ScreenPointToRay((Vector3)new Vector2((float)Screen.width, (float)Screen.height));
-        float num6 = ray3.origin.y / ray3.direction.y;
-        float newZ2 = ray3.origin.z - num6 * ray3.direction.z;
-        Ray ray4 = Camera.main.ScreenPointToRay((Vector3)new Vector2((float)Screen.width, 0.0f));
-        float num7 = ray4.origin.y / ray4.direction.y;
-        float newZ3 = ray4.origin.z - num7 * ray4.direction.z;
+        Ray topLeft = Camera.main.ScreenPointToRay(new Vector2(0.0f, Screen.height));
+        float topLeftDist = topLeft.origin.y / topLeft.direction.y;
+        float farX = topLeft.origin.x - topLeftDist * topLeft.direction.x;
+        float topLeftZ = topLeft.origin.z - topLeftDist * topLeft.direction.z;
+        Ray bottomLeft = Camera.main.ScreenPointToRay(new Vector2(0.0f, 0.0f));
+        float bottomLeftDist = bottomLeft.origin.y / bottomLeft.direction.y;
+        float nearX = bottomLeft.origin.x - bottomLeftDist * bottomLeft.direction.x;
+        float bottomLeftZ = bottomLeft.origin.z - bottomLeftDist * bottomLeft.direction.z;
+        Ray topRight = Camera.main.ScreenPointToRay(new Vector2(Screen.width, Screen.height));
+        float topRightDist = topRight.origin.y / topRight.direction.y;
+        float topRightZ = topRight.origin.z - topRightDist * topRight.direction.z;
+        Ray bottomRight = Camera.main.ScreenPointToRay(new Vector2(Screen.width, 0.0f));
+        float bottomRightDist = bottomRight.origin.y / bottomRight.direction.y;
+        float bottomRightZ = bottomRight.origin.z - bottomRightDist * bottomRight.direction.z;
 
-        Game.inst.worldNearLeft = new Vector3(newZ1, 0.0f, newZ3);
-        Game.inst.worldNearRight = new Vector3(newZ1, 0.0f, num5);
-        Game.inst.worldFarLeft = new Vector3(num2, 0.0f, newZ2);
-        Game.inst.worldFarRight = new Vector3(num2, 0.0f, num3);
+        Game.inst.worldNearLeft = new Vector3(nearX, 0.0f, bottomRightZ);
+        Game.inst.worldNearRight = new Vector3(nearX, 0.0f, bottomLeftZ);
+        Game.inst.worldFarLeft = new Vector3(farX, 0.0f, topRightZ);
+        Game.inst.worldFarRight = new Vector3(farX, 0.0f, topLeftZ);
     }
 
     //react on fingers to steer
     private void OnFingerDown(FingerDownEvent e)
     {
         Vector2 screenPosition = e.Position;
-        screenPosition.y = (float)Screen.height - screenPosition.y;
+        screenPosition.y = Screen.height - screenPosition.y;
         switch (Game.inst.playerData.controlScheme)
         {
             case ControlScheme.GYRO:
-                if ((double)e.Position.y < (double)Screen.height * 0.400000005960464)
+                if (e.Position.y < Screen.height * 0.4f)
                 {
-                    float num1 = 0.0f;
-                    float num2 = (float)Screen.height * 0.4f;
-                    float num3 = (float)Screen.width * 0.5f;
-                    if ((double)e.Finger.Position.y > (double)num1 && (double)e.Finger.Position.y < (double)num2)
+                    float bottom = 0.0f;
+                    float top = Screen.height * 0.4f;
+                    float middle = Screen.width * 0.5f;
+                    if (e.Finger.Position.y > bottom && e.Finger.Position.y < top)
                     {
-                        if ((double)e.Finger.Position.x < (double)num3)
+                        if (e.Finger.Position.x < middle)
                             this.Jump();
                         else
                             this.FireBalloon();
@@ -574,14 +571,14 @@ public class PlayerController : MonoBehaviour {
         {
             case ControlScheme.SWIPE:
                 this.SetDragPt(gesture.Position);
-                if (gesture.DeltaMove.y > (float)(Screen.height / 40))
+                if (gesture.DeltaMove.y > Screen.height / 40)
                     this.Jump();
-                if (gesture.DeltaMove.y < (float)(-Screen.height / 40))
+                if (gesture.DeltaMove.y < -Screen.height / 40)
                     this.FireBalloon();
                 break;
             case ControlScheme.BUTTONS:
                 Vector2 screenPosition = gesture.Position;
-                screenPosition.y = (float)Screen.height - screenPosition.y;
+                screenPosition.y = Screen.height - screenPosition.y;
                 if (this._player.GetSoftButtonRect(ControlInput.JUMP).Contains(screenPosition) || this._player.GetSoftButtonRect(ControlInput.SHOOT).Contains(screenPosition))
                     return;
                 this.SetDragPt(gesture.Position);
@@ -594,22 +591,22 @@ public class PlayerController : MonoBehaviour {
     {
         if (Game.inst.state != GameState.RUNNING)
             return;
-        float num1 = this._dragPt.x - pt.x;
-        if ((double)num1 > 10.0)
+        float dx = this._dragPt.x - pt.x;
+        if (dx > 10.0f)
             Game.inst.playerData.SetHasDoneTutorial(Game.inst.playerData.controlScheme, ControlInput.LEFT);
-        else if ((double)num1 < -10.0)
+        else if (dx < -10.0f)
             Game.inst.playerData.SetHasDoneTutorial(Game.inst.playerData.controlScheme, ControlInput.RIGHT);
 
         this._dragPt = pt;
-        Ray ray = Camera.main.ScreenPointToRay((Vector3)this._dragPt);
-        Vector3 vector3 = this._dragTarget;
+        Ray ray = Camera.main.ScreenPointToRay(this._dragPt);
+        Vector3 lastTarget = this._dragTarget;
         this._dragTarget = ray.origin - ray.origin.y / ray.direction.y * ray.direction;
         this._dragTarget.x = this._dragTarget.x - this.transform.position.x;
-        float dragTime = this._dragTime;
+        float lastDragTime = this._dragTime;
         this._dragTime = Time.fixedTime;
-        if ((double)this._dragTime <= (double)dragTime)
+        if (this._dragTime <= lastDragTime)
             return;
-        this._dragVelocity += (this._dragTarget - vector3) / (100f * (this._dragTime - dragTime));
+        this._dragVelocity += (this._dragTarget - lastTarget) / (100f * (this._dragTime - lastDragTime));
         this._dragVelocity = Vector3.ClampMagnitude(this._dragVelocity, 1f);
     }
 
@@ -618,12 +615,12 @@ public class PlayerController : MonoBehaviour {
     {
         if (Game.inst.state != GameState.RUNNING)
             return;
-        if ((double)this._balloonTimer <= 0.0 && _player.balloons > 0)
+        if (this._balloonTimer <= 0.0f && _player.balloons > 0)
         {
             _player.totalThrows++;
             Game.inst.playerData.SetHasDoneTutorial(Game.inst.playerData.controlScheme, ControlInput.SHOOT);
             Game.inst.sendBalloonsPickup(-1);
-            if ((Object)Game.inst.offenceKitDeactivator != (Object)null)
+            if (Game.inst.offenceKitDeactivator != null)
                 Game.inst.offenceKitDeactivator.Pause();
             this._balloonTimer = this._balloonDelay;
 
