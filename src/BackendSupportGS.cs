@@ -476,11 +476,11 @@ public class BackendSupportGS : BackendSupportNone {
     // Ignore "root" node, just profile parse scriptData under event
     // Some requests (like LogEventRequest) returns a { profile : { } , other : null } 
     // to include the requested profile as part of the response to the 'other'
-    GSData o2 = o.ScriptData;
+    GSData profileData = o.ScriptData;
     if (o.ScriptData!=null && o.ScriptData.ContainsKey("profile")) {
-      o2 = o.ScriptData.GetObject("profile");
+      profileData = o.ScriptData.GetObject("profile");
     }
-    return ParseProfileJSON(o2);
+    return ParseProfileJSON(profileData);
   }
 
   private PlayerProfile ParseProfileJSON(GSData profileJSON) {
@@ -528,12 +528,12 @@ public class BackendSupportGS : BackendSupportNone {
 
       // Achievements are optional
       if (profileJSON.ContainsKey("achievements")) {
-        List<object> _achievements = profileJSON.GetObjectList("achievements");
-        foreach(Dictionary<string, object> _achievement in _achievements) {
+        List<object> achievementList = profileJSON.GetObjectList("achievements");
+        foreach(Dictionary<string, object> achievementData in achievementList) {
           res.AddAchievement(new Achievement(
-            (AchievementType)(int)(double)_achievement["Type"],
-            (string)(_achievement["BossId"]),
-            (int)(double)_achievement["Level"]));
+            (AchievementType)(int)(double)achievementData["Type"],
+            (string)(achievementData["BossId"]),
+            (int)(double)achievementData["Level"]));
         }
       }
 

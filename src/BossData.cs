@@ -224,8 +224,8 @@ public class BossData
 
 		int hscount = dr.GetInt(DataKey.HighScores, 0);
 		for (int i=0; i < hscount; i++) {
-			HighScore win = new HighScore(dr);
-			AddLocalHighscore(win);
+			HighScore hiscore = new HighScore(dr);
+			AddLocalHighscore(hiscore);
 		}
 
 		int tllcount = dr.GetInt(DataKey.TimeLoot, 0);
@@ -398,7 +398,7 @@ public class BossData
 			case TimeLootReset.Fridays: 
 			case TimeLootReset.Saturdays: 
 				// weekdays start with sunday = 0 => subtract 3 to get values like def.resets... how silly.
-				if ((int)Game.inst.today.DayOfWeek == ((int)def.resets)-3) {
+				if ((int)Game.inst.today.DayOfWeek == (int)def.resets - (int)TimeLootReset.Sundays) {
 					date = tlldata.lastAwarded.AddDays(7);
 				} else {
 					date = tlldata.SnapDateToReset(Game.inst.today, def.resets).AddDays(7);
@@ -434,7 +434,7 @@ public class BossData
 
 	public void PickedCrown(int crownIdx)
 	{
-		_crownsPicked |= 1 << (crownIdx & 31);
+		_crownsPicked |= 1 << crownIdx;
 	}
 
 	public bool HasPickedCrown(int crownIdx)

@@ -73,7 +73,7 @@ public class PaymentManager
         var ps = GetActivePaymentSystem();
         if (ps == null)
             return;
-        Purchasable[] prods = new Purchasable[]{
+        IAPDef[] prods = new IAPDef[]{
 			new IAPDef{ id="coins.10000" , realPrice = 1, realCurrency="EUR", pricetag = "€1", sortKey = 50, name = "10.000 coins", description = "Package of 10.000 coins"},
 			new IAPDef{ id="coins.30000" , realPrice = 2, realCurrency="EUR", pricetag = "€2", sortKey = 60, name = "30.000 coins", description = "Package of 30.000 coins"},
 			new IAPDef{ id="coins.70000" , realPrice = 4, realCurrency="EUR", pricetag = "€4", sortKey = 70, name = "70.000 coins", description = "Package of 70.000 coins"},
@@ -90,7 +90,7 @@ public class PaymentManager
         Dictionary<string, IAPDef> toAdd = new Dictionary<string, IAPDef>();
         foreach (var p in prods)
         {
-            toAdd[p.id] = (IAPDef)p;
+            toAdd[p.id] = p;
         }
 
         ps.RefreshProductList(toAdd, UpdateDerivedData);

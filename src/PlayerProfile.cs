@@ -51,8 +51,8 @@ public class PlayerProfile {
 		_followers = reader.GetInt ( DataKey.Followers );
 		// friend is not stored and is always true after loading.
 		_friend = true;
-		int achievements = reader.GetInt ( DataKey.Achievement );
-		for ( int i = 0; i < achievements; ++i ) {
+		int achievementCount = reader.GetInt ( DataKey.Achievement );
+		for ( int i = 0; i < achievementCount; ++i ) {
 			Achievement achi = new Achievement ( (AchievementType)reader.GetInt( DataKey.AchievementType ),
 			                                     reader.GetString ( DataKey.BossId, string.Empty),
 			                                     reader.GetInt ( DataKey.Level ));

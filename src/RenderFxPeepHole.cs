@@ -293,13 +293,11 @@ public class RenderFxPeepHole : MonoBehaviour
 	
 	public bool ShouldShow(GUIHint hint)
 	{
-		bool show = !hint.hasShown 
+		return !hint.hasShown 
 				&& hint.state == Game.inst.state
 				&& hint.priority >=0
 				&& hint.radius > 0 
 				&& !Game.inst.playerData.IsHintHidden(hint.textId);
-
- 		return show;
 	}
 	
 	

@@ -56,15 +56,15 @@ public class SpawnBlock : MonoBehaviour
 		_blocks = new List<Block>();
 
 		//spawn new blocks until after player
-		Block block1 = null;
+		Block lastBlock = null;
 		float xStart = -1.0f;
-		float num = 0f;
-		while (!block1 || (num = block1.transform.position.x + block1.Length - transform.position.x) < 0f) {
-			block1 = SpawnNextBlock(num);
+		float delta = 0f;
+		while (!lastBlock || (delta = lastBlock.transform.position.x + lastBlock.Length - transform.position.x) < 0f) {
+			lastBlock = SpawnNextBlock(delta);
 			if (xStart < 0f)
-				xStart = -block1.Length;
-			block1.transform.position = new Vector3(xStart, 0f, 0f);
-			xStart += block1.Length;
+				xStart = -lastBlock.Length;
+			lastBlock.transform.position = new Vector3(xStart, 0f, 0f);
+			xStart += lastBlock.Length;
 		}
 	}
 
@@ -76,7 +76,7 @@ public class SpawnBlock : MonoBehaviour
 		if (_blocks.Count > 0) {
 			//remove far left block
 			Block block = _blocks[0];
-			if ((double)block.transform.position.x + (double)block.Length < (double)Game.inst.worldNearLeft.x - 9.0) {
+			if (block.transform.position.x + block.Length < Game.inst.worldNearLeft.x - 9f) {
 				this.CleanBlock(block);
 				this._blocks.Remove(block);
 			}
@@ -84,7 +84,7 @@ public class SpawnBlock : MonoBehaviour
 			//spawn new block at far right
 			block = _blocks[_blocks.Count - 1];
 			float x = block.transform.position.x + block.Length - Game.inst.worldFarLeft.x;
-			if ((double)x < 0.0)
+			if (x < 0f)
 				SpawnNextBlock(x);
 		}
 	}
@@ -111,7 +111,7 @@ public class SpawnBlock : MonoBehaviour
 	//select a random building block
 	Block SpawnNextBlock(float delta)
 	{
-		float rndchance = (float)Random.Range(0, 100);
+		float rndchance = Random.Range(0, 100);
 		int firstUsedIdx = _blockIdx;
 		float max = 0;
 		do
@@ -121,7 +121,7 @@ public class SpawnBlock : MonoBehaviour
 			Block blockSpawn = spawn.prefab.GetComponent<Block>();
 			
 			//only use block if game mode is above its definition
-			if ((int)blockSpawn._inGameMode <= (int)Game.inst.mode) {
+			if (blockSpawn._inGameMode <= Game.inst.mode) {
 				max += spawn.chance;
 				if (rndchance <= spawn.chance) {
 					//instantiate the block prefab and create a block program from it
