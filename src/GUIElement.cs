@@ -282,24 +282,24 @@ public class GUIElement {
 	
 	public string DrawEditField(string text) {
 		
-		Rect temp = Draw();
+		Rect fieldRect = Draw();
 		
-		GUIStyle font = GetFontStyleAndSetTextRect();
-		font.alignment = TextAnchor.MiddleLeft;
-		font.clipping = TextClipping.Clip;
+		GUIStyle style = GetFontStyleAndSetTextRect();
+		style.alignment = TextAnchor.MiddleLeft;
+		style.clipping = TextClipping.Clip;
 		float padding = 0.01f*Screen.height;
-		temp.Set(temp.x + padding, temp.y, temp.width - 2f*padding, temp.height);
+		fieldRect.Set(fieldRect.x + padding, fieldRect.y, fieldRect.width - 2f*padding, fieldRect.height);
 		
 		if (text == null || text.Length == 0) {
-			text = GUI.TextField(temp, string.Empty, font);
+			text = GUI.TextField(fieldRect, string.Empty, style);
 			if (text.Length == 0) {
 				text = null;
 			}
 		} else {
-			text = GUI.TextField(temp, text, font);
+			text = GUI.TextField(fieldRect, text, style);
 		}
 		
-		font.clipping = TextClipping.Overflow;
+		style.clipping = TextClipping.Overflow;
 		return text;
 	}
 	
@@ -476,33 +476,33 @@ public class GUIElement {
 	
 	private GUIStyle GetFontStyleAndSetTextRect() {
 		
-		int f = 4;
+		int sizeStep = 4;
 		
-		int size = (int)(Screen.height * relativeFontSize / f);
+		int size = (int)(Screen.height * relativeFontSize / sizeStep);
 		
-		size *= f;
+		size *= sizeStep;
 		
 		if (size > 0) {
-			GUIStyle r = null;
+			GUIStyle style = null;
 			
 			foreach (GUIStyle gs in _guiStyles) {
 				if (gs.fontSize == size && gs.font == font) {
-					r = gs;
+					style = gs;
 					break;
 				}
 			}
-			if (r == null) {
+			if (style == null) {
 				DebugOnly.Log("Creating new font (" + _text + ") style: " + font + " abssize:" + size + " relsize:" + relativeFontSize + " - now has " + (_guiStyles.Count+1) + " fonts!");
-				r = new GUIStyle();
-				r.font = font;
-				r.fontSize = size;
-				_guiStyles.Add(r);
+				style = new GUIStyle();
+				style.font = font;
+				style.fontSize = size;
+				_guiStyles.Add(style);
 			}
-			r.alignment = textAnchor;
+			style.alignment = textAnchor;
 			
 			_rectText = BuildRect(relativeToWidth, _rectIcon, textOffset, textAlign, anchor);
 			
-			return r;
+			return style;
 		}
 		
 		return null;

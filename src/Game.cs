@@ -409,7 +409,7 @@ public class Game : MonoBehaviour, ISerializationCallbackReceiver {
     }
 
     public void ShowMessage( string title, string yes, string no, Action<int> onClick ) {
-        ShowMessage( title, yes, no, (GUIElement[])null, false, onClick );
+        ShowMessage( title, yes, no, null, false, onClick );
     }
 
     public void ShowMessage( string title, string text, string yes, string no, Action<int> onClick ) {
@@ -842,9 +842,9 @@ public class Game : MonoBehaviour, ISerializationCallbackReceiver {
     }
 
     public KitDef GetKit( string id ) {
-        KitDef mod;
-        if ( id != null && id.Length > 0 && _kits.TryGetValue( id, out mod ) ) {
-            return mod;
+        KitDef kit;
+        if ( id != null && id.Length > 0 && _kits.TryGetValue( id, out kit ) ) {
+            return kit;
         }
         DebugOnly.Format( "No kit for id {0}", id );
         return null;
@@ -1137,14 +1137,14 @@ public class Game : MonoBehaviour, ISerializationCallbackReceiver {
                 break;
         }
         playerData.Save();
-        PlayerProfile player = inst.platform.backend.PlayerProfile;
-        player.character = playerData.character.id;
-        player.headGear = playerData.character.GetModifierId( ModifierPlacement.HEAD );
-        player.bodyGear = playerData.character.GetModifierId( ModifierPlacement.TORSO );
-        player.feetGear = playerData.character.GetModifierId( ModifierPlacement.LEGS );
-        if ( player.isDirty ) {
-            player.Save();
-            _platform.backend.UpdateProfile( player, delegate( bool success ) {});
+        PlayerProfile profile = inst.platform.backend.PlayerProfile;
+        profile.character = playerData.character.id;
+        profile.headGear = playerData.character.GetModifierId( ModifierPlacement.HEAD );
+        profile.bodyGear = playerData.character.GetModifierId( ModifierPlacement.TORSO );
+        profile.feetGear = playerData.character.GetModifierId( ModifierPlacement.LEGS );
+        if ( profile.isDirty ) {
+            profile.Save();
+            _platform.backend.UpdateProfile( profile, delegate( bool success ) {});
         }
     }
 

@@ -41,10 +41,10 @@ public class PlayerData
 
     public PlayerData()
 	{
-		_hasDoneTutorialCtrlInput = new bool[4][];
+		_hasDoneTutorialCtrlInput = new bool[(int)ControlScheme._COUNT][];
 		for (int idx=0; idx<_hasDoneTutorialCtrlInput.Length; idx++)
 		{
-			_hasDoneTutorialCtrlInput[idx] = new bool[5];
+			_hasDoneTutorialCtrlInput[idx] = new bool[(int)ControlInput._COUNT];
 		}
 	}
 
@@ -81,8 +81,8 @@ public class PlayerData
 		var ctrSchemes = dr.GetInt(DataKey.ControlSchemeCount, 0);
 		for (int idx=0; idx<ctrSchemes; idx++)
 		{
-			var num = dr.GetInt(DataKey.ControlInputCount, 0);
-			for (int x=0; x<num; x++)
+			var inputCount = dr.GetInt(DataKey.ControlInputCount, 0);
+			for (int x=0; x<inputCount; x++)
 			{
 				_hasDoneTutorialCtrlInput[idx][x] = dr.GetBool(DataKey.HasCompletedTutorial, false);
 			}
@@ -114,9 +114,9 @@ public class PlayerData
 		}
 		
 		_stockedGear = new Dictionary<string, int>();
-		var gathingWeapons = dr.GetInt(DataKey.StockedGear, -1);
+		var stockedGearCount = dr.GetInt(DataKey.StockedGear, -1);
 		// 0 is a legit value!
-		for (int x=0; x< gathingWeapons; x++)
+		for (int x=0; x< stockedGearCount; x++)
 		{
 			string id = dr.GetString(DataKey.ID, string.Empty);
 			int stock = dr.GetInt(DataKey.StockCount, 0);
@@ -154,8 +154,8 @@ public class PlayerData
 		int taskNum = dr.GetInt(DataKey.Tasks, 0);
 		for (int idx=0; idx<taskNum; idx++)
 		{
-			int it = dr.GetInt(DataKey.TaskType, 0);
-			_tasks[it] = new TaskState(dr);
+			int taskIndex = dr.GetInt(DataKey.TaskType, 0);
+			_tasks[taskIndex] = new TaskState(dr);
 		}
 		
 		_scheduledNotifDays.Clear();
@@ -276,9 +276,9 @@ public class PlayerData
 		dw.SetString(DataKey.ActiveCharacter, _activeCharacterId);
 
 		dw.SetInt (DataKey.Bosses, _bossList.Count);
-		foreach (BossData loadedBoss in _bossList.Values)
+		foreach (BossData bossData in _bossList.Values)
 		{
-			loadedBoss.Save(dw);
+			bossData.Save(dw);
 		}
 
 		dw.SetInt(DataKey.Promotions, _promoDates.Count);
@@ -297,8 +297,8 @@ public class PlayerData
 		
 
 		// Cleanup the notif. scheduled days
-		long today = (long) JulianDate.daysOnly(JulianDate.encode(System.DateTime.Now)) - 1;
-_scheduledNotifDays.RemoveWhere((long day) => day < today);
+		long yesterday = (long) JulianDate.daysOnly(JulianDate.encode(System.DateTime.Now)) - 1;
+_scheduledNotifDays.RemoveWhere((long day) => day < yesterday);
 		
 		dw.SetInt(DataKey.ScheduledNotificationDays, _scheduledNotifDays.Count);
 		foreach (var day in _scheduledNotifDays)
@@ -475,11 +475,11 @@ _scheduledNotifDays.RemoveWhere((long day) => day < today);
 		}
 	}
 
-	public void SetHintPauseDelay(GameState state, float f)
+	public void SetHintPauseDelay(GameState state, float delay)
 	{
-		if (_hintPauseDelay[(int)state] != f)
+		if (_hintPauseDelay[(int)state] != delay)
 		{
-			_hintPauseDelay[(int)state] = f;
+			_hintPauseDelay[(int)state] = delay;
 			_dirty = true;
 		}
 	}
@@ -720,9 +720,9 @@ _scheduledNotifDays.RemoveWhere((long day) => day < today);
 	{
 		get {
 			int score = 0;
-			foreach (BossData loadedBoss in _bossList.Values)
+			foreach (BossData bossData in _bossList.Values)
 			{
-				score += loadedBoss.localHighScore.score;
+				score += bossData.localHighScore.score;
 			}
 			return score;
 		}
@@ -813,13 +813,13 @@ _scheduledNotifDays.RemoveWhere((long day) => day < today);
 	// BOSSES
 	///////////////////////////////////////////////////////////////
 	public BossData GetBoss(string id) {
-		BossData loadedBoss;
-		if (!_bossList.TryGetValue (id, out loadedBoss))
+		BossData bossData;
+		if (!_bossList.TryGetValue (id, out bossData))
 		{
-			loadedBoss = new BossData (id);
-			_bossList [id] = loadedBoss;
+			bossData = new BossData (id);
+			_bossList [id] = bossData;
 		}
-		return loadedBoss;
+		return bossData;
 	}
 
 	public void ResubmitHighscores(string userId) 
@@ -880,8 +880,8 @@ _scheduledNotifDays.RemoveWhere((long day) => day < today);
 		foreach (var promoDef in Game.inst.platform.promos)
 		{			
 			bool add = true;
-			System.DateTime meh;
-			if (_promoDates.TryGetValue(promoDef.id, out meh))
+			System.DateTime lastApplied;
+			if (_promoDates.TryGetValue(promoDef.id, out lastApplied))
 			{		
 				switch (promoDef.freq)
 				{
@@ -890,7 +890,7 @@ _scheduledNotifDays.RemoveWhere((long day) => day < today);
 					break;
 
 				case PromoFrequency.Daily:
-					if (meh >= yesterday)
+					if (lastApplied >= yesterday)
 					{
 						add = false;
 					}
