@@ -1348,7 +1348,7 @@ public class PlayerBody : MonoBehaviour
             {
                 _bossListItems[i][11].FormatNoLocale( string.Empty );
             }
-            _bossListItems[i][12].relativeCrop.width = Mathf.Clamp((0.16f + (float)c * 0.67f), 0, 1);
+            _bossListItems[i][12].relativeCrop.width = Mathf.Clamp((0.16f + c * 0.67f), 0, 1);
             i++;
         }        
     }
@@ -1942,27 +1942,27 @@ public class PlayerBody : MonoBehaviour
             _promoButtons = new GUIElement[_activePromotions.Count * 2];
             if ( _activePromotions.Count > 0 )
             {
-                int id = 0;
-                float x = 0.06f;
+                int buttonIndex = 0;
+                float rowSpacing = 0.06f;
                 foreach ( PromoDef def in _activePromotions )
                 {
-                    _promoButtons[id] = _promoButtonProtos[0].Clone(false);
-                    _promoButtons[id+1] = _promoButtonProtos[1].Clone(true);
-                    _promoButtons[id].relativePos.y += id * x;
-                    _promoButtons[id+1].relativePos.y += id * x;
+                    _promoButtons[buttonIndex] = _promoButtonProtos[0].Clone(false);
+                    _promoButtons[buttonIndex+1] = _promoButtonProtos[1].Clone(true);
+                    _promoButtons[buttonIndex].relativePos.y += buttonIndex * rowSpacing;
+                    _promoButtons[buttonIndex+1].relativePos.y += buttonIndex * rowSpacing;
                     
-                    _promoButtons[id].Format( "PROMO.Get_{0}", def.amount );
-                    _promoButtons[id].texture = def.currency == CreditsType.Coins ? _textureCoinsAdd : _textureKeys;
-                    _promoButtons[id+1].Format( def.id );
-                    _promoButtons[id].MoveInFromBottom( 0.05f * id, iTween.EaseType.easeOutBounce );
-                    _promoButtons[id+1].MoveInFromBottom( 0.05f * id, iTween.EaseType.easeOutBounce );
-                    id += 2;
+                    _promoButtons[buttonIndex].Format( "PROMO.Get_{0}", def.amount );
+                    _promoButtons[buttonIndex].texture = def.currency == CreditsType.Coins ? _textureCoinsAdd : _textureKeys;
+                    _promoButtons[buttonIndex+1].Format( def.id );
+                    _promoButtons[buttonIndex].MoveInFromBottom( 0.05f * buttonIndex, iTween.EaseType.easeOutBounce );
+                    _promoButtons[buttonIndex+1].MoveInFromBottom( 0.05f * buttonIndex, iTween.EaseType.easeOutBounce );
+                    buttonIndex += 2;
                 }
-                _promoQuit.relativePos.y = _promoButtons[id-2].relativePos.y + 2.5f*x;
-                _promoQuit.MoveInFromBottom( 0.05f * id, iTween.EaseType.easeOutBounce );
+                _promoQuit.relativePos.y = _promoButtons[buttonIndex-2].relativePos.y + 2.5f*rowSpacing;
+                _promoQuit.MoveInFromBottom( 0.05f * buttonIndex, iTween.EaseType.easeOutBounce );
             
                 _promoScrollRect.Reset();
-                _promoScrollRect.SetViewSize( Screen.width, Screen.height * (id + 3.5f) * x );
+                _promoScrollRect.SetViewSize( Screen.width, Screen.height * (buttonIndex + 3.5f) * rowSpacing );
                 _promoScrollRect.MoveInFromBottom( 0, iTween.EaseType.easeOutElastic );
             }
             else
@@ -1974,14 +1974,14 @@ public class PlayerBody : MonoBehaviour
         case GameState.TASKLIST:
             _taskButtons = new GUIElement[_taskButtonProtos.Length * 8];
             int j=0;
-            float x2 = 0.12f;
+            float taskRowSpacing = 0.12f;
             foreach (TaskDef def in Game.inst._tasks)
             {
                 int offs = j*_taskButtonProtos.Length;
                 for ( int i=0; i<_taskButtonProtos.Length; i++ )
                 {
                     _taskButtons[offs+i] = _taskButtonProtos[i].Clone(true);
-                    _taskButtons[offs+i].relativePos.y += j * x2;
+                    _taskButtons[offs+i].relativePos.y += j * taskRowSpacing;
                     _taskButtons[offs+i].MoveInFromBottom( 0.05f * j, iTween.EaseType.easeOutBounce );
                 }
                 TaskType type = (TaskType)j;
@@ -2004,7 +2004,7 @@ public class PlayerBody : MonoBehaviour
                 gui.MoveInFromBottom( 0, iTween.EaseType.easeOutElastic );
             }
             _taskScrollRect.Reset();
-            _taskScrollRect.SetViewSize( Screen.width, Screen.height * (j + 0.5f) * x2 );
+            _taskScrollRect.SetViewSize( Screen.width, Screen.height * (j + 0.5f) * taskRowSpacing );
             _taskScrollRect.MoveInFromBottom( 0, iTween.EaseType.easeOutElastic );
             break;
         case GameState.CUTSCENE:
@@ -2057,7 +2057,7 @@ public class PlayerBody : MonoBehaviour
             _texUnlockBossBack = _bossDefeatedDeco[2].texture;
 
             // increase game mode if something defeated
-            if ( (int)Game.inst.mode < 2 )
+            if ( Game.inst.mode < GameMode.HARD )
             {
                 Game.inst.mode ++;
             }
@@ -3254,14 +3254,14 @@ public class PlayerBody : MonoBehaviour
                 if ( _profileCurrent != null && Game.inst.state == GameState.PROFILE )
                 {
                     float y = 0.15f;
-                    int[] levels = new int[4];
+                    int[] levels = new int[(int)AchievementType.COUNT];
                     for ( int i=0; i<Game.inst.bosses.Length; i++ )
                     {
                         BossDef bossDef = Game.inst.bosses[i];
                         _profileAchievementProto[0].texture = Game.inst.playerData.GetBoss( bossDef.id ).unlocked ? bossDef.icon : bossDef.iconLocked;
                         _profileAchievementProto[0].DrawOffset( 0, y );
                         float x = 0;
-                        for ( int j=0; j<4; j++ )
+                        for ( int j=0; j<(int)AchievementType.COUNT; j++ )
                         {
                             AchievementDef def = Game.inst.leaderBoards._achievementSetup[j];
                             Achievement achievement = _profileCurrent.GetAchievement( (AchievementType)j, bossDef.id );
@@ -3290,7 +3290,7 @@ public class PlayerBody : MonoBehaviour
                         _profileAchievementHeader[i].DrawOffset( 0, y );
                     }
                     float uberX = -0.15f;
-                    for ( int i=0; i<4; i++ )
+                    for ( int i=0; i<(int)AchievementType.COUNT; i++ )
                     {
                         AchievementDef def = Game.inst.leaderBoards._achievementSetup[i];
                         _profileUberAchievementProto.texture = levels[i] == 0 ? def.texIconNone : def.texIcon;
@@ -3970,7 +3970,7 @@ public class PlayerBody : MonoBehaviour
         int count = 0;
         foreach ( T def in purchasable )
         {
-            Purchasable p = (Purchasable)def;
+            Purchasable p = def;
             if ( !TextUtil.AreEqual( Game.inst.playerData.character.GetModifier( ModifierPlacement.HEAD ).id, p.id ) &&
                  !TextUtil.AreEqual( Game.inst.playerData.character.GetModifier( ModifierPlacement.LEGS ).id, p.id ) &&
                  !TextUtil.AreEqual( Game.inst.playerData.character.GetModifier( ModifierPlacement.TORSO ).id, p.id ) &&
@@ -4265,7 +4265,7 @@ public class PlayerBody : MonoBehaviour
 
     void QueuePop(Vector3 pt, string text, float score, float time=0.75f, AudioClip fx=null)
     {
-        QueuePop( pt, text, (Texture[])null, score, time, fx );
+        QueuePop( pt, text, null, score, time, fx );
     }
 
     void QueuePop(Vector3 pt, string text, Texture[] icons, float score, float time=0.75f, AudioClip fx=null)
@@ -4392,14 +4392,13 @@ public class PlayerBody : MonoBehaviour
         _hudPopIcons = new GUIElement[icons.Length];
         for ( int i=0; i < icons.Length; i++ )
         {
-            int icon = i;
             Rect start = new Rect( 2, _hudPopText.relativePos.y, _hudPopText.relativePos.width, _hudPopText.relativePos.height );
-            float posx = _hudPopText.relativePos.x + 0.08f * (icon - (icons.Length- 1) / 2.0f);
+            float posx = _hudPopText.relativePos.x + 0.08f * (i - (icons.Length- 1) / 2.0f);
             _hudPopIcons[i] = _hudPopText.Clone(false);
-            _hudPopIcons[i].texture = icons[icon];
+            _hudPopIcons[i].texture = icons[i];
             _hudPopIcons[i].Format(string.Empty);
             _hudPopIcons[i].currentPos = start;
-            _hudPopIcons[i].AnimateTo( posx, _hudPopText.relativePos.y, iTween.EaseType.easeOutElastic, 0.05f*icon, 0.05f*(icons.Length+4), delegate(GUIElement gui, bool interrupted) 
+            _hudPopIcons[i].AnimateTo( posx, _hudPopText.relativePos.y, iTween.EaseType.easeOutElastic, 0.05f*i, 0.05f*(icons.Length+4), delegate(GUIElement gui, bool interrupted) 
                 {
                     if ( !interrupted )
                     {
