@@ -63,9 +63,8 @@ public class AnalyticsSupportAdjust : AnalyticsSupport {
 	
 	public void NewReward(PromoDef promo)
 	{
-		PromoType pt = promo.type;
 		// Only PromoType.Ad matches; every other promo type is ignored.
-		switch(pt) {
+		switch(promo.type) {
 			case PromoType.Ad: NewEvent(EVT_AD_IMP); break;
 		}
 	}

@@ -56,16 +56,16 @@ public class AnalyticsSupportGA : AnalyticsSupport {
 	{
 		// For a boss with id b1 the events read game_over:b1, game_over:b1:throws and so on, each
 		// carrying its total as the value.
-		string bossId = "game_over:" + boss.id;
+		string eventId = "game_over:" + boss.id;
 		
-		GA.API.Design.NewEvent(bossId);
-		GA.API.Design.NewEvent(bossId + ":throws", totals.throws);
-		GA.API.Design.NewEvent(bossId + ":water_used", totals.waterUsed);
-		GA.API.Design.NewEvent(bossId + ":kills", totals.killedEnemies);
-		GA.API.Design.NewEvent(bossId + ":coins", totals.pickedCoins);
-		GA.API.Design.NewEvent(bossId + ":jumps", totals.jumps);
-		GA.API.Design.NewEvent(bossId + ":score", totals.score);
-		GA.API.Design.NewEvent(bossId + ":distance", totals.coveredDistance);
+		GA.API.Design.NewEvent(eventId);
+		GA.API.Design.NewEvent(eventId + ":throws", totals.throws);
+		GA.API.Design.NewEvent(eventId + ":water_used", totals.waterUsed);
+		GA.API.Design.NewEvent(eventId + ":kills", totals.killedEnemies);
+		GA.API.Design.NewEvent(eventId + ":coins", totals.pickedCoins);
+		GA.API.Design.NewEvent(eventId + ":jumps", totals.jumps);
+		GA.API.Design.NewEvent(eventId + ":score", totals.score);
+		GA.API.Design.NewEvent(eventId + ":distance", totals.coveredDistance);
 	}
 
 	public void NewReward(string id, int coins)

@@ -49,8 +49,8 @@ public class BossDef : ISerializationCallbackReceiver
 	public void OnBeforeSerialize() { }
 	public void OnAfterDeserialize()
 	{
-		if (achievementThresholds == null || achievementThresholds.Length < 4) {
-			var newats = new AchievementThresholds[4];
+		if (achievementThresholds == null || achievementThresholds.Length < (int)AchievementType.COUNT) {
+			var newats = new AchievementThresholds[(int)AchievementType.COUNT];
 			int i=0;
 			for (; achievementThresholds != null && i < achievementThresholds.Length; i++) {
 				newats[i] = achievementThresholds[i];

@@ -138,12 +138,12 @@ public class CharacterData
 	{
         dw.SetString(DataKey.ID, this.id);
 
-		dw.SetString(DataKey.ModHeadId, modIds[0]);
-		dw.SetString(DataKey.ModTorsoId, modIds[1]);
-		dw.SetString(DataKey.ModLegsId, modIds[2]);
+		dw.SetString(DataKey.ModHeadId, modIds[(int)ModifierPlacement.HEAD]);
+		dw.SetString(DataKey.ModTorsoId, modIds[(int)ModifierPlacement.TORSO]);
+		dw.SetString(DataKey.ModLegsId, modIds[(int)ModifierPlacement.LEGS]);
 		
-		dw.SetString(DataKey.KitDefenceId, kitIds[0]);
-		dw.SetString(DataKey.KitOffenceId, kitIds[1]);
-		dw.SetString(DataKey.KitDroneId, kitIds[2]);
+		dw.SetString(DataKey.KitDefenceId, kitIds[(int)KitCat.DEFENCE]);
+		dw.SetString(DataKey.KitOffenceId, kitIds[(int)KitCat.OFFENCE]);
+		dw.SetString(DataKey.KitDroneId, kitIds[(int)KitCat.DRONE]);
     }
 }

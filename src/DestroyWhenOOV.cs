@@ -2,15 +2,15 @@ using UnityEngine;
 
 public class DestroyWhenOOV : MonoBehaviour
 {
-	public float _xmax = 2.1474836e+09f;
+	public float _xmax = int.MaxValue;
 	public float _time = 5.0f;
 	public bool _pooled;
 
 	private void Update()
 	{
-		if (_xmax < 2.1474836e+09f) {
-			float left = _xmax + transform.position.x;
-			if (left < Game.inst.worldNearLeft.x - 2) {
+		if (_xmax < int.MaxValue) {
+			float rightEdge = _xmax + transform.position.x;
+			if (rightEdge < Game.inst.worldNearLeft.x - 2) {
 				DestroyOrInactivate();
 			}
 		}

@@ -7,7 +7,7 @@ public class Drop : PooledObject
 	private bool _isPuddle;
     private float _timeToDie;
     private WaterCannon _shooter;
-	private float _collided;
+	private float _collisionTime;
 
 	public WaterCannon shooter { get { return _shooter; } set { _shooter = value; } }
 	public float timeToDie { get {return _timeToDie;} set { _timeToDie = value; } }
@@ -33,9 +33,9 @@ public class Drop : PooledObject
 
 	void OnCollisionStay(Collision col)
 	{
-		if (_collided < 0.1f) {
+		if (_collisionTime < 0.1f) {
 			if (!col.gameObject.GetComponent<Drop>()) {
-				_collided += Time.fixedDeltaTime;
+				_collisionTime += Time.fixedDeltaTime;
 			}
 		}
 		else {
@@ -95,7 +95,7 @@ public class Drop : PooledObject
 
         _shooter = shooter;
         _isPuddle = false;
-		_collided = 0;
+		_collisionTime = 0;
 		transform.position = _shooter.transform.position;
 
         _timeToDie = Time.time + _lifeTime;

@@ -12,7 +12,7 @@ public class EjectRandomBounce : MonoBehaviour {
 	float groundPos;
 	
 	float sleepThreshold = 0.0025f;
-	float bounceCooef = 0.6f;
+	float bounceCoef = 0.6f;
 	float gravity = -9.8f;	
 	
 	Transform tr;
@@ -42,7 +42,7 @@ public class EjectRandomBounce : MonoBehaviour {
 				// Each ground hit reverses vertical speed and scales all velocity by 0.6, so the
 				// 4.5 launch comes back up at about 2.7, then 1.6.
 				velocity.y = -velocity.y;
-				velocity *= bounceCooef;
+				velocity *= bounceCoef;
 			}
 
 			//handle fade out 

@@ -4,7 +4,7 @@
  */
 using UnityEngine;
 
-public delegate void ContentLoadedEvent(WWW wwww);
+public delegate void ContentLoadedEvent(WWW www);
 public delegate void BossCrownsCollectedEvent(BossDef bossdef, BossData bossdata, Purchasable unlocked);
 public delegate void BossHighScoreEvent(BossDef boss, int score);
 public delegate void BossModeEvent(Enemy bossman);

@@ -17,7 +17,7 @@ public class AchievementDef
 public class LeaderBoards : MonoBehaviour
 {
 	public bool _debugAchievements = false;
-	public AchievementDef[] _achievementSetup = new AchievementDef[4];
+	public AchievementDef[] _achievementSetup = new AchievementDef[(int)AchievementType.COUNT];
 
 	List<HighScore> _uberScores = new List<HighScore>();
 	List<HighScore> _dailyScores = new List<HighScore>();
@@ -103,27 +103,27 @@ public class LeaderBoards : MonoBehaviour
 
 				if (Game.inst.platform.backend.authenticationStatus != AuthenticationStatus.NotAuthenticated)
 				{
-					int st = 0;
+					int level = 0;
 
 					var bossDef = Game.inst.GetBossDef(bossId);
 					var thresholds = bossDef.achievementThresholds[(int)type];
 
-					while (st < thresholds.thresholds.Length && value >= thresholds.thresholds[st])
-						st++;
+					while (level < thresholds.thresholds.Length && value >= thresholds.thresholds[level])
+						level++;
 
-					if (st > 0)
+					if (level > 0)
 					{
 						{
-							var a = new Achievement(type,bossId, st);
+							var a = new Achievement(type,bossId, level);
 							if (Game.inst.platform.backend.PlayerProfile.AddAchievement(a))
 							{
 								Game.inst.playerData.unreadAchievements ++;
 								Game.inst.sendAchievementAwarded(a);
-								DebugOnly.Format("Achievement {0}:{1} awarded", type, st);
+								DebugOnly.Format("Achievement {0}:{1} awarded", type, level);
 							}
 							else
 							{
-								DebugOnly.Format("Achievement {0}:{1} already acquired", type, st);
+								DebugOnly.Format("Achievement {0}:{1} already acquired", type, level);
 							}
 						}
 					}
@@ -146,23 +146,23 @@ public class LeaderBoards : MonoBehaviour
 
 	public List<HighScore> MergeScores(List<HighScore> old, List<HighScore> scores)
 	{
-		List<HighScore> missing = new List<HighScore>(old);
+		List<HighScore> merged = new List<HighScore>(old);
 
 		for (int i = 0; i < scores.Count; i++)
 		{
-			for (int j = 0; j < missing.Count; j++)
+			for (int j = 0; j < merged.Count; j++)
 			{
-				if (missing[j].playerid.Equals(scores[i].playerid))
+				if (merged[j].playerid.Equals(scores[i].playerid))
 				{
-					missing.Remove(missing[j]);
+					merged.Remove(merged[j]);
 					break;
 				}
 
 			}
-			missing.Add(scores[i]);
+			merged.Add(scores[i]);
 		}
 
-		missing.Sort(delegate (HighScore l, HighScore r)
+		merged.Sort(delegate (HighScore l, HighScore r)
 		{
 
 			if (l.score < r.score)
@@ -174,6 +174,6 @@ public class LeaderBoards : MonoBehaviour
 
 		});
 
-		return missing;
+		return merged;
 	}
 }

@@ -40,13 +40,13 @@ public class Localization {
 		
 		if (langText!=null) {
 			string txt = langText.text;
-			string[] texts = txt.Split(new char[] { '\n' });
-			foreach (string line in texts) {
-				string[] strString = line.Split( new char[] { '\t' } );
+			string[] lines = txt.Split(new char[] { '\n' });
+			foreach (string line in lines) {
+				string[] columns = line.Split( new char[] { '\t' } );
 				// Keeps only lines with exactly one tab, so blank lines and lines with extra tabs
 				// are skipped; a literal backslash-n in the text becomes a line break.
-				if (strString!=null && strString.Length==2) {
-					_localizedText[strString[0]] = strString[1].Replace("\\n", "\n");
+				if (columns!=null && columns.Length==2) {
+					_localizedText[columns[0]] = columns[1].Replace("\\n", "\n");
 				}
 			}
 		}
