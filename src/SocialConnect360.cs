@@ -56,8 +56,8 @@ public class SocialConnect360 : SocialConnect {
 				JSONNode data = reply.json ["data"];
 				_token = data ["access_token"].Value;
 				_tokenExpires = Time.time + data ["expires_in"].AsFloat;
-				var uid = data ["user_login_res"];
-				var realdata = uid["data"];
+				var loginRes = data ["user_login_res"];
+				var realdata = loginRes["data"];
 				var tokeninfo = realdata["accessinfo"];
 				var userme = tokeninfo["user_me"];
 				_name = userme["name"].Value;
@@ -96,7 +96,7 @@ public class SocialConnect360 : SocialConnect {
 					JSONNode data = friendsreply.json ["data"];
 					JSONNode all = data["all"];
 					foreach (JSONNode f in all.AsArray) {
-						string qid = (string)f["qid"];
+						string qid = f["qid"];
 						friends.Add (qid);
 					}
 					onDone (null, _nick, friends);

@@ -12,7 +12,7 @@ public class SpawnSet {
 
 	public SpawnChance[] spawns;
 
-	public static float randomSpawnChance { get { return (float)Random.Range(0, 100); } }
+	public static float randomSpawnChance { get { return Random.Range(0, 100); } }
 
 	public SpawnChance GetSpawnChance(float roll, out float remaining) {
 		remaining = roll;

@@ -46,8 +46,7 @@ public class SupplyDrone : MonoBehaviour {
 			_target = FindClosestSpawnPoint();
 		}
 
-		Transform p = transform.parent;
-		p.position +=
+		transform.parent.position +=
 			new Vector3(
 				0,
 				(_target.y - transform.parent.position.y) * _heightSpeed * Time.fixedDeltaTime,
@@ -58,14 +57,14 @@ public class SupplyDrone : MonoBehaviour {
 	Vector3 FindClosestSpawnPoint() {
 		var spawnPoints = GameObject.FindGameObjectsWithTag("Respawn");
 
-		float maxDist = float.MaxValue;
+		float closestSqrDist = float.MaxValue;
 		GameObject bestSpawnPoint = null;
 		foreach (var spawnPoint in spawnPoints) {
 			//Check if spawn point is in front of drone
 			if (spawnPoint.transform.position.x > transform.position.x) {
 				var dist = (spawnPoint.transform.position - Game.inst.player.transform.position).sqrMagnitude;
-				if (dist < maxDist) {
-					maxDist = dist;
+				if (dist < closestSqrDist) {
+					closestSqrDist = dist;
 					bestSpawnPoint = spawnPoint;
 				}
 			}

@@ -4,11 +4,11 @@ public class WaterDestructible : MonoBehaviour {
 	public float _life = 10;
 	public LayerMask _hitLayers;
 
-	private float _mass;
+	private float _massPerLife;
 
 	// Use this for initialization
 	void Start () {
-		_mass = rigidbody.mass / _life;
+		_massPerLife = rigidbody.mass / _life;
 	}
 
 	void OnCollisionEnter(Collision other) {
@@ -33,7 +33,7 @@ public class WaterDestructible : MonoBehaviour {
 		}
 		_life -= dmg;
 
-		rigidbody.mass = 0.1f + _mass * _life;
+		rigidbody.mass = 0.1f + _massPerLife * _life;
 
 		if (_life < 0) {
 			var sprayFx = GetComponent<ParticleSystem>();
